@@ -38,6 +38,7 @@ public class MoreGameManager : MonoBehaviour
     {
         //游戏图片地址
         MoreGameURL = "http://203.0.113.10/guonei_moregame_anzhuo/";
+        GameID = GameManager.GameID;
     }
 
 

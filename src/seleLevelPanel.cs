@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>The level selection screen.</summary>
+public class seleLevelPanel : MonoBehaviour
+{
+    public static seleLevelPanel instance;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    void OnDestroy()
+    {
+        if (instance == this)
+            instance = null;
+    }
+
+    // Unlocks the lowest locked level.
+    public void Unlock()
+    {
+        for (int level = 1; level <= GameManager.Max_level; level++)
+        {
+            if (GameManager.GetLevelState(level) == 0)
+            {
+                GameManager.UnlockLevel(level);
+                return;
+            }
+        }
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for the Unity engine: WWW, an HTTP GET over HttpClient (which honours the http_proxy env var).
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWW : CustomYieldInstruction
+    {
+        static readonly HttpClient http = new HttpClient();
+        volatile bool done;
+        byte[] data;
+        string err;
+
+        public WWW(string url)
+        {
+            this.url = url;
+            _ = Fetch();
+        }
+
+        public string url { get; }
+        public bool isDone => done;
+        public override bool keepWaiting => !done;
+        public string error => done ? err : null;
+        public byte[] bytes => done ? data ?? Array.Empty<byte>() : Array.Empty<byte>();
+        public string text => done ? TextAsset.Utf8(data) : "";
+        public Texture2D texture => Texture2D.FromPng(bytes);
+
+        // Runs off the main thread; a coroutine yielding this resumes on the first frame after isDone.
+        async Task Fetch()
+        {
+            try
+            {
+                using HttpResponseMessage r = await http.GetAsync(url).ConfigureAwait(false);
+                data = await r.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                if (!r.IsSuccessStatusCode) err = $"{(int)r.StatusCode} {r.ReasonPhrase}";
+            }
+            catch (Exception e)
+            {
+                err = e.Message;
+            }
+            done = true;
+        }
+    }
+}
