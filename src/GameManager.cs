@@ -874,9 +874,8 @@ public class GameManager : MonoBehaviour
 	/// <returns></returns>
 	public int getTipsCount()
 	{
-		// Always returns 9999 whatever the saved tip count.
-		int retCount = 9999;
-		return retCount;
+		// 9999 while nothing is saved.
+		return PlayerPrefs.GetInt("TipsCount", 9999);
 	}
 
     /// <summary>
@@ -1229,6 +1228,7 @@ public class GameManager : MonoBehaviour
     }
     public void showCJ(string cjName)
     {
+        regestKey(cjName);
     }
     public void showCLP(string cjName)
     {
@@ -1309,7 +1309,7 @@ public class GameManager : MonoBehaviour
 		// Rewards trigger only on exactly the 2nd, 4th and 6th watched video.
 		if (lookAD == 2)
 		{
-			// showCJ has an empty body, so these calls currently have no visible effect.
+			// showCJ records the achievement (regestKey).
 			GetInstance().showCJ("天降提示");
 		}
 		else if (lookAD == 4)

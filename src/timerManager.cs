@@ -60,8 +60,9 @@ public class timerManager : MonoBehaviour
     {
         foreach (Timer t in timers.ToArray())
         {
-            // Skipped when cancelled by an earlier callback of this frame.
-            if (!timers.Contains(t) || (t.left -= Time.deltaTime) > 0)
+            // Skipped when cancelled by an earlier callback of this frame. Due within 1e-4 s: a sum of
+            // float frame times falls a hair short (0.5 s is 15 frames of 1/30, as tweens count it).
+            if (!timers.Contains(t) || (t.left -= Time.deltaTime) > 1e-4f)
                 continue;
             if (t.interval > 0)
                 t.left += t.interval;

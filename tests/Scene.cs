@@ -51,6 +51,31 @@ public static class Scene
         return ui;
     }
 
+    // The game scene on top of New(): the item bar, the find bar (three icon slots), the coin label, a
+    // Canvas for drags and gameSceneManager; returns Canvas_scene/PanelRoot, where the puzzle panels go.
+    public static Transform Game(int level = 1)
+    {
+        Transform ui = New();
+        GameManager.cur_level = level;
+        Child(ui, "uiPanel/itemRoot/root/Viewport/root");
+        Transform find = Child(ui, "uiPanel/FindRoot/root");
+        for (int i = 0; i < 3; i++) Child(find, "Image" + i).gameObject.AddComponent<UnityEngine.UI.Image>();
+        Child(ui, "uiPanel/mask/root/Button_Gold/Text").gameObject.AddComponent<UnityEngine.UI.Text>();
+        new GameObject("Canvas").AddComponent<Canvas>();
+        new GameObject("gameSceneManager").AddComponent<gameSceneManager>();
+        return GameObject.Find("Canvas_scene/PanelRoot").transform;
+    }
+
+    // An inactive panel object under parent with its children; the test adds the puzzle, fills its
+    // Inspector fields, then activates it.
+    public static GameObject Panel(Transform parent, string name, params string[] children)
+    {
+        Transform p = Child(parent, name);
+        p.gameObject.SetActive(false);
+        foreach (string c in children) Child(p, c);
+        return p.gameObject;
+    }
+
     public static Transform Child(Transform parent, string path)
     {
         foreach (string name in path.Split('/'))

@@ -82,8 +82,9 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get => size; set => size = value; }
-        // Anchors sit at the parent's centre here, so the anchored position is the local x, y.
-        public Vector2 anchoredPosition { get => lp; set => lp = new Vector3(value.x, value.y, lp.z); }
+        // Anchors sit at the parent's centre here, so the anchored position is the local x, y. A root
+        // Canvas drives its own rect, so a write to it does not move it.
+        public Vector2 anchoredPosition { get => lp; set { if (p is null && GetComponent<Canvas>() != null) return; lp = new Vector3(value.x, value.y, lp.z); } }
         public Rect rect => new Rect(-size.x / 2, -size.y / 2, size.x, size.y);
     }
 }

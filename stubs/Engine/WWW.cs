@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction
     {
-        static readonly HttpClient http = new HttpClient();
         volatile bool done;
         byte[] data;
         string err;
@@ -31,6 +30,7 @@ namespace UnityEngine
         {
             try
             {
+                using var http = new HttpClient(); // per request, so it takes the proxy in effect now (HttpClient.DefaultProxy)
                 using HttpResponseMessage r = await http.GetAsync(url).ConfigureAwait(false);
                 data = await r.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                 if (!r.IsSuccessStatusCode) err = $"{(int)r.StatusCode} {r.ReasonPhrase}";
