@@ -451,9 +451,6 @@ public class FindItem : baseGuizi {
 				return;
 			}
 		}
-		// A check still pending from a chain finished less than a second earlier: handed over already.
-		if (itemRoot.GetChild (0).name.Equals ("Image"))
-			return;
 
 		toItem (itemRoot.GetChild (0).name);
 

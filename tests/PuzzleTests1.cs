@@ -71,7 +71,7 @@ public class PuzzleTests1
         Assert.Equal(1f, box.transform.localScale.x, 3);
         Assert.True(SQLManager.GetInstance().GetOPState("box", 2, 1));
         Tap(f, "c");
-        Tap(f, "b");
+        Tap(f, "b", 1.2f); // each finished chain checks 1 s later; "d" is still there for both checks
         Assert.True(f.GetCanOp()); // "d" still to find
         Tap(f, "d", 2);
 
