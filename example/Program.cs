@@ -27,8 +27,10 @@ static class Program
         Console.WriteLine("PayManager: " + (GameManager.payManager != null));
         if (GameManager.messageShowObj != null)
         {
-            Console.WriteLine("rating box open");
-            Host.Click(GameManager.messageShowObj.transform.Find("ok").gameObject);
+            Transform box = GameManager.messageShowObj.transform;
+            Console.WriteLine("rating box: " + box.Find("title").GetComponent<UnityEngine.UI.Text>().text
+                + " / " + box.Find("text").GetComponent<UnityEngine.UI.Text>().text);
+            Host.Click(box.Find("ok").gameObject);
             Host.Run(0.5f);
         }
     }
