@@ -17,18 +17,11 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
-    }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
-    public class Reward : EventArgs
-    {
-        public string Type { get; set; }
-        public double Amount { get; set; }
-    }
+    public class Reward : EventArgs { }
 
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Bottom }
 
     public class AdSize
     {
@@ -53,7 +46,7 @@ namespace GoogleMobileAds.Api
             {
                 loading = false;
                 if (AdRequest.FailLoads)
-                    OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+                    OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
                 else
                 {
                     loaded = true;
@@ -113,7 +106,7 @@ namespace GoogleMobileAds.Api
             Debug.Log("GoogleMobileAds: rewarded video shown");
             SdkLater.Run(() =>
             {
-                OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+                OnAdRewarded?.Invoke(this, new Reward());
                 Closed();
             });
         }

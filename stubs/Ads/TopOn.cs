@@ -93,14 +93,11 @@ namespace AnyThinkAds.Api
 
     public static class ATSDKAPI
     {
-        public static bool inited; // stand-in: initSDK was called (kept across Host.Reset, like the host's once-per-process init)
-
         public static void setChannel(string channel) { }
         public static void setLogDebug(bool debug) { }
 
         public static void initSDK(string appId, string appKey, ATSDKInitListener listener)
         {
-            inited = true;
             SdkLater.Run(() => listener?.initSuccess());
         }
     }

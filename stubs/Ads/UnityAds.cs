@@ -5,7 +5,7 @@ namespace UnityEngine.Advertisements
 {
     public enum ShowResult { Failed, Skipped, Finished }
 
-    public enum BannerPosition { TOP_CENTER, BOTTOM_CENTER, CENTER }
+    public enum BannerPosition { BOTTOM_CENTER }
 
     public class ShowOptions
     {

@@ -10,7 +10,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InBack, OutBack }
+    public enum Ease { Linear, InBack, OutBack }
 
     public static class DOTween
     {
@@ -20,7 +20,6 @@ namespace DG.Tweening
     public abstract class Tween
     {
         internal TweenCallback onComplete, onKill;
-        internal Ease ease = Ease.Linear; // kept only: the motion is linear
         internal bool nested, done;
 
         internal Tween() => TweenManager.Add(this);
@@ -99,7 +98,7 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween => t; // the motion is linear
         public static T OnComplete<T>(this T t, TweenCallback cb) where T : Tween { t.onComplete = cb; return t; }
         public static T OnKill<T>(this T t, TweenCallback cb) where T : Tween { t.onKill = cb; return t; }
     }

@@ -7,9 +7,7 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { data = bytes; }
-        public byte[] bytes => data;
         public string text => Utf8(data);
 
         // UTF-8 text without a byte order mark (shared with WWW.text).
@@ -41,11 +39,9 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
+            new Sprite { texture = texture, name = texture != null ? texture.name : "" };
     }
 
     public class AudioClip : Object
@@ -55,9 +51,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1f;
-
         public void PlayOneShot(AudioClip clip) => Debug.Log("PlayOneShot: " + (clip != null ? clip.name : "null"));
     }
 

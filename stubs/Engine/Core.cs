@@ -10,7 +10,6 @@ namespace UnityEngine
     public static class Time // game time, advanced by Host.Step
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }
     }
@@ -61,7 +60,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Set(key, "s:" + value);
         public static void DeleteKey(string key) => Set(key, null);
         public static void DeleteAll() { D.Clear(); Set("", null); }
-        public static void Save() { }
     }
 
     public static class Application
@@ -120,16 +118,13 @@ namespace UnityEngine
         public static int height { get; set; } = 1920;
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-    }
+    public class AsyncOperation : YieldInstruction { }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { OSXEditor = 0, Android = 11 }
 
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40 }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 }
 
 namespace UnityEngine.SceneManagement

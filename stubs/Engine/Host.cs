@@ -51,7 +51,7 @@ namespace UnityEngine
             SynchronizationContext.SetSynchronizationContext(loop);
             now += dt;
             Time.deltaTime = dt;
-            Time.time = Time.realtimeSinceStartup = (float)now;
+            Time.realtimeSinceStartup = (float)now;
             Time.frameCount++;
             loop.Run();
             for (bool again = true; again;)

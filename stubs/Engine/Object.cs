@@ -171,7 +171,6 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
 
         // Calls the method (public or not, no or one parameter) on every script of an active object.
@@ -209,8 +208,6 @@ namespace UnityEngine
         public Transform transform => go?.transform;
         public override string name { get => go?.name; set => go.name = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
     }
 
@@ -243,7 +240,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { foreach (Coroutine c in Host.cos) if (c.owner == this) c.done = true; }
 
         // Brings the messages in line with the object's state: Awake on first activation, OnEnable / OnDisable.
@@ -284,10 +280,10 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } }
+    public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } }
 
     [AttributeUsage(AttributeTargets.Method)] public class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
 }

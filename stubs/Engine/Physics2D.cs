@@ -6,10 +6,6 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints2D
     {
-        None = 0,
-        FreezePositionX = 1,
-        FreezePositionY = 2,
-        FreezePosition = 3,
         FreezeRotation = 4,
         FreezeAll = 7,
     }
@@ -19,11 +15,6 @@ namespace UnityEngine
         public RigidbodyConstraints2D constraints;
     }
 
-    // What a contact reports: the other object.
-    public class Collision2D
-    {
-        public Collision2D(GameObject other) { gameObject = other; }
-        public GameObject gameObject { get; }
-        public Transform transform => gameObject.transform;
-    }
+    // What a contact reports (the scripts read nothing of it).
+    public class Collision2D { }
 }

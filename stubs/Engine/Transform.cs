@@ -1,13 +1,12 @@
 // Stand-in for the Unity engine: Transform and RectTransform on a 2D model (turns about z only).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     // World position = parent.position + rotateZ(parent world z angle, parent world scale * localPosition);
     // world euler angles = parent's + local ones; world scale = parent's * local one.
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 lp, le, ls = Vector3.one;
         internal Vector2 size = new Vector2(100, 100); // RectTransform.sizeDelta
@@ -17,7 +16,6 @@ namespace UnityEngine
         public Transform parent { get => p; set => SetParent(value); }
         public int childCount => kids.Count;
         public Transform GetChild(int i) => kids[i];
-        public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 
         // "a/b": by name, child by child, inactive children included.
         public Transform Find(string path)
@@ -31,7 +29,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
         public Vector3 localEulerAngles { get => Mathf.Angles(le); set => le = value; }
-        public Quaternion localRotation { get => Quaternion.Euler(le); set => le = value.raw; }
         Vector3 WE => p is null ? le : p.WE + le;
         public Vector3 eulerAngles { get => Mathf.Angles(WE); set => le = p is null ? value : value - p.WE; }
         public Quaternion rotation { get => Quaternion.Euler(WE); set => eulerAngles = value.raw; }

@@ -18,14 +18,13 @@ namespace UnityEngine
         }
 
         public string url { get; }
-        public bool isDone => done;
         public override bool keepWaiting => !done;
         public string error => done ? err : null;
         public byte[] bytes => done ? data ?? Array.Empty<byte>() : Array.Empty<byte>();
         public string text => done ? TextAsset.Utf8(data) : "";
         public Texture2D texture => Texture2D.FromPng(bytes);
 
-        // Runs off the main thread; a coroutine yielding this resumes on the first frame after isDone.
+        // Runs off the main thread; a coroutine yielding this resumes on the first frame after it is done.
         async Task Fetch()
         {
             try

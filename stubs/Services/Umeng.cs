@@ -7,7 +7,6 @@ namespace Umeng
 {
     public static class Analytics
     {
-        public static string AppKey, ChannelId;
         // Every event sent (attributes null for a plain event); cleared by Host.Reset.
         public static readonly List<(string Name, Dictionary<string, string> Attributes)> Sent =
             new List<(string, Dictionary<string, string>)>();
@@ -16,8 +15,6 @@ namespace Umeng
 
         public static void StartWithAppKeyAndChannelId(string appKey, string channelId)
         {
-            AppKey = appKey;
-            ChannelId = channelId;
             Debug.Log("Umeng: start " + appKey + " " + channelId);
         }
 
