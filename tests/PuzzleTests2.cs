@@ -54,7 +54,7 @@ public class PuzzleTests2
     static GameObject Op(int n) => GameObject.Find("Canvas_scene/scene2/opBtn" + n);
 
     [Fact]
-    public void Job22_ClawWinsThePrizeUnderIt()
+    public void ClawWinsThePrizeUnderIt()
     {
         g7_wawaji w = Claw(out GameObject coinBtn);
         w.gameObject.SetActive(true);
@@ -109,7 +109,7 @@ public class PuzzleTests2
     }
 
     [Fact]
-    public void Job23_BlocksFollowTheDragFreezeAndReportContacts()
+    public void BlocksFollowTheDragFreezeAndReportContacts()
     {
         Transform root = Scene.Game(8);
         GameObject p = Scene.Panel(root, "g8_move", "a", "b");
@@ -156,7 +156,7 @@ public class PuzzleTests2
     }
 
     [Fact]
-    public void Job24_PressesFlashAndTheAnswerSolvesOnce()
+    public void PressesFlashAndTheAnswerSolvesOnce()
     {
         var s = Buttons<shunxuAnime>("123", out Transform[] btns, out Transform[] shows);
         s.btns = btns; s.shows = shows[0].parent; s.answer = "312";
@@ -177,7 +177,7 @@ public class PuzzleTests2
     }
 
     [Fact]
-    public void Job25_EachButtonOnceInTheRightOrderSolves()
+    public void EachButtonOnceInTheRightOrderSolves()
     {
         var s = Buttons<shunxuAnxia>("ABC", out Transform[] btns, out Transform[] shows);
         s.btns = btns; s.shows = shows; s.answer = "BCA";
@@ -207,7 +207,7 @@ public class PuzzleTests2
     }
 
     [Fact]
-    public void Job26_DialogueShowsItsLinesThenSolves()
+    public void DialogueShowsItsLinesThenSolves()
     {
         GameObject p = Scene.Panel(Scene.Game(1), "talk", "me/Text", "other2/Text");
         Text me = Go(p.transform, "me/Text").AddComponent<Text>();
@@ -242,7 +242,7 @@ public class PuzzleTests2
     }
 
     [Fact]
-    public void Job27_DoorOpensHoldsAndCloses()
+    public void DoorOpensHoldsAndCloses()
     {
         Scene.New();
         var m = new GameObject("men").AddComponent<MenClick>();
@@ -261,7 +261,7 @@ public class PuzzleTests2
     }
 
     [Fact]
-    public void Job28_OpenAndCloseSetTheAnimatorTrigger()
+    public void OpenAndCloseSetTheAnimatorTrigger()
     {
         Scene.New();
         var go = new GameObject("bot");
