@@ -22,6 +22,8 @@ public class gameSceneManager : MonoBehaviour
         GameManager.GetInstance().setHaveOverPage();
         GameManager.GetInstance().loadOver();
         GameManager.GetInstance().upDataADTime();
+        foreach (string name in SQLManager.GetInstance().GetInventory()) // the items got on an earlier visit
+            getItem(null, name, 1);
     }
 
     void OnDestroy()

@@ -252,6 +252,31 @@ public class PuzzleTests1
         Assert.Equal(new[] { "g6_hat" }, Inventory());
     }
 
+    // The game scene left and entered again on the same save.
+    static Transform Reenter(int level)
+    {
+        string save = Application.persistentDataPath;
+        Transform root = Scene.Game(level);
+        Application.persistentDataPath = save;
+        Host.Step();
+        return root;
+    }
+
+    [Fact]
+    public void ANewGameSceneBarHoldsTheSavedItemsAndWearClothUsesThem()
+    {
+        Game(6);
+        Give("g6_hat"); Give("g6_coat");
+        Transform root = Reenter(6);
+        Assert.Equal(new[] { "g6_hat", "g6_coat" }, Names(Bar));
+        g6_wearCloth w = Wear(root, "cloth4");
+        Host.Run(3.5f);
+        Assert.False(w.GetCanOp());
+        Assert.Empty(Names(Bar));
+        Reenter(6);
+        Assert.Empty(Names(Bar)); // used items are not put back
+    }
+
     [Fact]
     public void GetCoinGivesOneCoinAtATime()
     {

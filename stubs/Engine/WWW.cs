@@ -29,7 +29,7 @@ namespace UnityEngine
         {
             try
             {
-                using var http = new HttpClient(); // per request, so it takes the proxy in effect now (HttpClient.DefaultProxy)
+                using var http = new HttpClient(); // per request, so it takes HttpClient.DefaultProxy as set now; .NET reads http_proxy into it once a process
                 using HttpResponseMessage r = await http.GetAsync(url).ConfigureAwait(false);
                 data = await r.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                 if (!r.IsSuccessStatusCode) err = $"{(int)r.StatusCode} {r.ReasonPhrase}";
