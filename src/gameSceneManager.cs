@@ -56,7 +56,7 @@ public class gameSceneManager : MonoBehaviour
 
     public GameObject GetSelectOBJ()
     {
-        return selected != null ? selected : null;
+        return selected;
     }
 
     /// <summary>Removes the item's entry from the bar and records the item used.</summary>

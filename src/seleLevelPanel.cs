@@ -16,10 +16,10 @@ public class seleLevelPanel : MonoBehaviour
             instance = null;
     }
 
-    // Unlocks the lowest locked level.
+    // Unlocks the lowest locked level; level 1 is open from the start and never recorded.
     public void Unlock()
     {
-        for (int level = 1; level <= GameManager.Max_level; level++)
+        for (int level = 2; level <= GameManager.Max_level; level++)
         {
             if (GameManager.GetLevelState(level) == 0)
             {

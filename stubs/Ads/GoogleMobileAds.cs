@@ -42,7 +42,7 @@ namespace GoogleMobileAds.Api
             if (loading) return;
             loading = true;
             loaded = false;
-            SdkLater.Run(() =>
+            Host.Later(() =>
             {
                 loading = false;
                 if (AdRequest.FailLoads)
@@ -85,7 +85,7 @@ namespace GoogleMobileAds.Api
         {
             if (!Use()) return;
             Debug.Log("GoogleMobileAds: interstitial shown");
-            SdkLater.Run(Closed);
+            Host.Later(Closed);
         }
     }
 
@@ -104,7 +104,7 @@ namespace GoogleMobileAds.Api
         {
             if (!Use()) return;
             Debug.Log("GoogleMobileAds: rewarded video shown");
-            SdkLater.Run(() =>
+            Host.Later(() =>
             {
                 OnAdRewarded?.Invoke(this, new Reward());
                 Closed();

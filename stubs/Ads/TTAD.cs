@@ -10,7 +10,7 @@ public static class TTAD
     static TTAD() { Host.Resetting += () => bannerShowing = false; }
 
     static void Answer(string method) =>
-        SdkLater.Run(() => GameObject.Find("TTAdsMgr")?.SendMessage(method, "1"));
+        Host.Later(() => GameObject.Find("TTAdsMgr")?.SendMessage(method, "1"));
 
     public static void init(string appId, string bannerId, string cubeId, string interstitialId,
         string fullScreenVideoId, string rewardVideoId, string appName)

@@ -98,7 +98,7 @@ namespace AnyThinkAds.Api
 
         public static void initSDK(string appId, string appKey, ATSDKInitListener listener)
         {
-            SdkLater.Run(() => listener?.initSuccess());
+            Host.Later(() => listener?.initSuccess());
         }
     }
 
@@ -119,7 +119,7 @@ namespace AnyThinkAds.Api
         protected void Load(string placementId, Action loaded)
         {
             ready.Add(placementId);
-            SdkLater.Run(loaded);
+            Host.Later(loaded);
         }
     }
 
@@ -135,7 +135,7 @@ namespace AnyThinkAds.Api
         public void showAd(string placementId)
         {
             if (!ready.Remove(placementId)) return; // not ready: nothing shows
-            SdkLater.Run(() =>
+            Host.Later(() =>
             {
                 listener?.onRewardedVideoAdPlayStart(placementId, info);
                 listener?.onRewardedVideoAdPlayEnd(placementId, info);
@@ -159,7 +159,7 @@ namespace AnyThinkAds.Api
         public void showInterstitialAd(string placementId)
         {
             if (!ready.Remove(placementId)) return; // not ready: nothing shows
-            SdkLater.Run(() =>
+            Host.Later(() =>
             {
                 listener?.onInterstitialAdShow(placementId, info);
                 listener?.onInterstitialAdClose(placementId, info);
@@ -179,7 +179,7 @@ namespace AnyThinkAds.Api
         public void showBannerAd(string placementId, ATRect rect = null)
         {
             if (ready.Contains(placementId) && shown.Add(placementId))
-                SdkLater.Run(() => listener?.onAdImpress(placementId, info));
+                Host.Later(() => listener?.onAdImpress(placementId, info));
         }
 
         public void hideBannerAd(string placementId) => shown.Remove(placementId);
@@ -197,7 +197,7 @@ namespace AnyThinkAds.Api
         public void renderAdToScene(string placementId, ATNativeAdView view)
         {
             if (ready.Remove(placementId) && shown.Add(placementId))
-                SdkLater.Run(() => listener?.onAdImpressed(placementId, info));
+                Host.Later(() => listener?.onAdImpressed(placementId, info));
         }
 
         public void cleanAdView(string placementId, ATNativeAdView view) => shown.Remove(placementId);

@@ -25,8 +25,7 @@ namespace UnityEngine.Advertisements
         public static void Show(string placementId, ShowOptions showOptions)
         {
             Debug.Log("UnityAds: show " + placementId);
-            ShowResult result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
-            SdkLater.Run(() => showOptions?.resultCallback?.Invoke(result));
+            Host.Later(() => showOptions?.resultCallback?.Invoke(ShowResult.Finished));
         }
 
         public static class Banner

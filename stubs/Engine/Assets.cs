@@ -49,12 +49,12 @@ namespace UnityEngine
         internal AudioClip(string name) { this.name = name; }
     }
 
-    public class AudioSource : Behaviour
+    public class AudioSource : Component
     {
         public void PlayOneShot(AudioClip clip) => Debug.Log("PlayOneShot: " + (clip != null ? clip.name : "null"));
     }
 
-    public class Animator : Behaviour
+    public class Animator : Component
     {
         // Triggers set and not reset (no state machine consumes them here).
         public HashSet<string> triggers { get; } = new HashSet<string>();

@@ -85,17 +85,16 @@ namespace UnityEngine
         public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); openedURLs.Add(url); }
 
         // Scenes are not built: the name asked for is printed and recorded.
-        public static AsyncOperation LoadLevelAsync(string name)
+        public static void LoadLevelAsync(string name)
         {
             Console.WriteLine("LoadLevel: " + name);
             loadedLevel = name;
-            return new AsyncOperation();
         }
 
-        public static RuntimePlatform platform { get; set; }
-        public static SystemLanguage systemLanguage { get; set; }
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; }
-        public static int targetFrameRate { get; set; }
+        public static int targetFrameRate { set { } }
 
         static Application() => Defaults();
 
@@ -103,22 +102,15 @@ namespace UnityEngine
         {
             openedURLs.Clear();
             loadedLevel = null;
-            platform = RuntimePlatform.Android;
-            systemLanguage = SystemLanguage.English;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            targetFrameRate = -1;
-            Screen.width = 1080;
-            Screen.height = 1920;
         }
     }
 
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
+        public static int width => 1080;
+        public static int height => 1920;
     }
-
-    public class AsyncOperation : YieldInstruction { }
 
     public enum RuntimePlatform { OSXEditor = 0, Android = 11 }
 

@@ -46,9 +46,10 @@ namespace UnityEngine
         }
 
         // One frame: time; awaited continuations; Start; FixedUpdate; Update; coroutines; Ticked.
-        public static void Step(float dt = 1f / 30)
+        public static void Step()
         {
             SynchronizationContext.SetSynchronizationContext(loop);
+            const float dt = 1f / 30;
             now += dt;
             Time.deltaTime = dt;
             Time.realtimeSinceStartup = (float)now;
@@ -125,6 +126,9 @@ namespace UnityEngine
             catch (ArgumentException e) { Debug.LogException(e); }
         }
 
+        // Runs act on a later frame, as an SDK's answer comes back (Reset drops it).
+        internal static void Later(Action act) => loop.Post(_ => act(), null);
+
         // Continuations posted from any thread run on the frame loop, inside Step.
         sealed class Loop : SynchronizationContext
         {
@@ -139,16 +143,14 @@ namespace UnityEngine
                 while (n-- > 0)
                 {
                     (SendOrPostCallback d, object s) x;
-                    lock (q) { if (q.Count == 0) return; x = q.Dequeue(); }
+                    lock (q) x = q.Dequeue();
                     try { x.d(x.s); } catch (Exception e) { Debug.LogException(e); }
                 }
             }
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
@@ -160,23 +162,21 @@ namespace UnityEngine
         public abstract bool keepWaiting { get; }
     }
 
-    // Runs on the frame loop: yield null (next frame), WaitForSeconds (game time), CustomYieldInstruction,
-    // a Coroutine (until it ends) or an IEnumerator (run nested).
-    public sealed class Coroutine : YieldInstruction
+    // Runs on the frame loop: yield null (next frame), WaitForSeconds (game time), or a CustomYieldInstruction.
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
-        readonly Stack<IEnumerator> st = new Stack<IEnumerator>();
+        readonly IEnumerator routine;
         object wait;
         double until;
         internal int frame;
         internal bool done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; st.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; }
 
         internal bool Waiting() => wait switch
         {
             WaitForSeconds => Host.now < until - 1e-6,
-            Coroutine c => !c.done,
             CustomYieldInstruction y => y.keepWaiting,
             _ => false,
         };
@@ -186,12 +186,9 @@ namespace UnityEngine
             frame = Time.frameCount;
             try
             {
-                while (st.Count > 0 && !done)
+                if (!done && routine.MoveNext())
                 {
-                    IEnumerator e = st.Peek();
-                    if (!e.MoveNext()) { st.Pop(); continue; }
-                    wait = e.Current;
-                    if (wait is IEnumerator n) { st.Push(n); continue; }
+                    wait = routine.Current;
                     if (wait is WaitForSeconds w) until = Host.now + w.seconds;
                     return;
                 }

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static partial class Host
     {
-        static PointerEventData Pointer() => new PointerEventData(EventSystem.current);
+        static PointerEventData Pointer() => new PointerEventData();
 
         // A tap: pointer down, up, click.
         public static void Click(GameObject go)

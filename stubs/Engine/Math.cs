@@ -36,9 +36,8 @@ namespace UnityEngine
     {
         Vector3 e;
         public static Quaternion Euler(Vector3 v) => new Quaternion { e = v };
-        public Vector3 eulerAngles { get => Mathf.Angles(e); set => e = value; }
         internal Vector3 raw => e;
-        public override string ToString() => "Euler" + eulerAngles;
+        public override string ToString() => "Euler" + Mathf.Angles(e);
     }
 
     public struct Color

@@ -37,14 +37,6 @@ namespace UnityEngine
                 foreach (GameObject x in all)
                     if (x.transform.p is { destroyed: false } p) { p.kids.Remove(x.transform); x.transform.p = null; }
             }
-            else if (obj is Transform) Debug.LogError("Destroying the transform component is not allowed.");
-            else if (obj is Component c)
-            {
-                (c as MonoBehaviour)?.Die();
-                c.gameObject?.comps.Remove(c);
-                c.destroyed = true;
-            }
-            else obj.destroyed = true;
         }
 
         public static void DestroyObject(Object obj) => Destroy(obj);
@@ -61,7 +53,6 @@ namespace UnityEngine
         {
             if (Dead(o)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = o as GameObject ?? (o as Component)?.gameObject;
-            if (src is null) return (T)((Object)o).MemberwiseClone();
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = CopyTree(src, map);
             foreach (var kv in map.ToArray())
@@ -84,7 +75,6 @@ namespace UnityEngine
                 {
                     var n = (Component)Activator.CreateInstance(c.GetType(), true);
                     n.go = g;
-                    if (c is Behaviour b) ((Behaviour)n).en = b.en;
                     g.comps.Add(n);
                     map[c] = n;
                 }
@@ -99,31 +89,17 @@ namespace UnityEngine
 
         static void CopyFields(Component s, Component d, Dictionary<object, object> map)
         {
-            for (Type t = s.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            for (Type t = s.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField)) || t.Assembly == typeof(Object).Assembly)
-                        && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField)))
+                        && !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                         f.SetValue(d, Remap(f.GetValue(s), map));
         }
 
         static object Remap(object v, Dictionary<object, object> map)
         {
             if (v is Object o) return map.TryGetValue(o, out object n) ? n : o;
-            if (v is Array a && a.Rank == 1)
-            {
-                var r = (Array)a.Clone();
-                for (int i = 0; i < r.Length; i++) r.SetValue(Remap(a.GetValue(i), map), i);
-                return r;
-            }
-            Type t = v?.GetType();
-            if (t is { IsGenericType: true } && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                var r = (IList)Activator.CreateInstance(t);
-                foreach (object x in (IList)v) r.Add(Remap(x, map));
-                return r;
-            }
-            for (Type b = t; b != null; b = b.BaseType)
-                if (b.FullName == "UnityEngine.Events.UnityEvent") return Activator.CreateInstance(t, true); // fresh, empty
+            if (v is UnityEngine.Events.UnityEvent) return Activator.CreateInstance(v.GetType(), true); // fresh, empty
             return v;
         }
     }
@@ -174,7 +150,7 @@ namespace UnityEngine
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
 
         // Calls the method (public or not, no or one parameter) on every script of an active object.
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName, object value)
         {
             if (!activeInHierarchy) return;
             foreach (MonoBehaviour m in comps.OfType<MonoBehaviour>().ToArray()) Host.Call(m, methodName, value, true);
@@ -183,7 +159,7 @@ namespace UnityEngine
         // Active scene objects only; "A/B" is a path from a root object.
         public static GameObject Find(string name)
         {
-            string[] path = name.TrimStart('/').Split('/');
+            string[] path = name.Split('/');
             foreach (GameObject g in Host.objs.ToArray())
             {
                 if (g.name != path[0] || !g.activeInHierarchy || path.Length > 1 && g.transform.p is not null) continue;
@@ -208,20 +184,10 @@ namespace UnityEngine
         public Transform transform => go?.transform;
         public override string name { get => go?.name; set => go.name = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
+        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
     }
 
-    public class Behaviour : Component
-    {
-        internal bool en = true;
-        public bool enabled
-        {
-            get => en;
-            set { if (en == value) return; en = value; (this as MonoBehaviour)?.Refresh(); }
-        }
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         internal bool awoken, started, live; // live: OnEnable ran and OnDisable has not
 
@@ -240,19 +206,19 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopAllCoroutines() { foreach (Coroutine c in Host.cos) if (c.owner == this) c.done = true; }
+        internal void StopAllCoroutines() { foreach (Coroutine c in Host.cos) if (c.owner == this) c.done = true; }
 
         // Brings the messages in line with the object's state: Awake on first activation, OnEnable / OnDisable.
         internal void Refresh()
         {
             if (dying || go is null || go.asset) return;
             if (!awoken && go.activeInHierarchy) { awoken = true; Host.Call(this, "Awake"); }
-            bool on = en && go.activeInHierarchy;
+            bool on = go.activeInHierarchy;
             if (on && !live) { live = true; Host.Call(this, "OnEnable"); }
             else if (!on && live)
             {
                 live = false;
-                if (!go.activeInHierarchy) StopAllCoroutines();
+                StopAllCoroutines();
                 Host.Call(this, "OnDisable");
             }
         }

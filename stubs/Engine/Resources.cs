@@ -84,7 +84,7 @@ namespace UnityEngine
                 stack.Add(go.transform);
                 if (parts.Length > 1)
                     foreach (string t in parts[1].Split(',').Select(s => s.Trim()))
-                        if (t.Length > 0 && t != "RectTransform" && t != "Transform")
+                        if (t.Length > 0)
                             go.AddComponent(FindType(t) ?? throw new InvalidDataException($"{file}:{n + 1}: no component type {t}"));
                 if (inactive) go.SetActive(false);
             }

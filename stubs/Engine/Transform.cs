@@ -13,7 +13,7 @@ namespace UnityEngine
         internal Transform p;
         internal readonly List<Transform> kids = new List<Transform>();
 
-        public Transform parent { get => p; set => SetParent(value); }
+        public Transform parent => p;
         public int childCount => kids.Count;
         public Transform GetChild(int i) => kids[i];
 
@@ -30,9 +30,8 @@ namespace UnityEngine
         public Vector3 localScale { get => ls; set => ls = value; }
         public Vector3 localEulerAngles { get => Mathf.Angles(le); set => le = value; }
         Vector3 WE => p is null ? le : p.WE + le;
-        public Vector3 eulerAngles { get => Mathf.Angles(WE); set => le = p is null ? value : value - p.WE; }
-        public Quaternion rotation { get => Quaternion.Euler(WE); set => eulerAngles = value.raw; }
-        public Vector3 lossyScale => p is null ? ls : Vector3.Scale(p.lossyScale, ls);
+        public Quaternion rotation { get => Quaternion.Euler(WE); set => le = p is null ? value.raw : value.raw - p.WE; }
+        Vector3 lossyScale => p is null ? ls : Vector3.Scale(p.lossyScale, ls);
 
         public Vector3 position
         {
@@ -81,7 +80,7 @@ namespace UnityEngine
         public Vector2 sizeDelta { get => size; set => size = value; }
         // Anchors sit at the parent's centre here, so the anchored position is the local x, y. A root
         // Canvas drives its own rect, so a write to it does not move it.
-        public Vector2 anchoredPosition { get => lp; set { if (p is null && GetComponent<Canvas>() != null) return; lp = new Vector3(value.x, value.y, lp.z); } }
+        public Vector2 anchoredPosition { set { if (p is null && GetComponent<Canvas>() != null) return; lp = new Vector3(value.x, value.y, lp.z); } }
         public Rect rect => new Rect(-size.x / 2, -size.y / 2, size.x, size.y);
     }
 }

@@ -22,19 +22,15 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.UI
 {
-    public class Graphic : MonoBehaviour
+    public class Image : MonoBehaviour
     {
         [SerializeField] protected Color m_Color = Color.white;
-        public virtual Color color { get => m_Color; set => m_Color = value; }
-    }
-
-    public class Image : Graphic
-    {
+        public Color color { get => m_Color; set => m_Color = value; }
         [SerializeField] protected Sprite m_Sprite;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
     }
 
-    public class Text : Graphic
+    public class Text : MonoBehaviour
     {
         [SerializeField] protected string m_Text = "";
         [SerializeField] protected int m_FontSize = 14;
@@ -47,10 +43,8 @@ namespace UnityEngine.UI
 
     public class Button : MonoBehaviour, IPointerClickHandler
     {
-        public class ButtonClickedEvent : UnityEvent { }
-
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => m_OnClick ??= new ButtonClickedEvent(); set => m_OnClick = value; }
+        [SerializeField] UnityEvent m_OnClick = new UnityEvent();
+        public UnityEvent onClick => m_OnClick;
 
         public virtual void OnPointerClick(PointerEventData eventData) => onClick.Invoke();
     }
@@ -81,9 +75,9 @@ namespace UnityEngine.UI
 
 namespace UnityEngine
 {
-    public class Camera : Behaviour { }
+    public class Camera : Component { }
 
-    public class Canvas : Behaviour
+    public class Canvas : Component
     {
         public Camera worldCamera;
     }

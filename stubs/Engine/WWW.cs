@@ -20,9 +20,8 @@ namespace UnityEngine
         public string url { get; }
         public override bool keepWaiting => !done;
         public string error => done ? err : null;
-        public byte[] bytes => done ? data ?? Array.Empty<byte>() : Array.Empty<byte>();
         public string text => done ? TextAsset.Utf8(data) : "";
-        public Texture2D texture => Texture2D.FromPng(bytes);
+        public Texture2D texture => Texture2D.FromPng(done ? data : null);
 
         // Runs off the main thread; a coroutine yielding this resumes on the first frame after it is done.
         async Task Fetch()

@@ -19,6 +19,6 @@ public static class Store
         PayNext = false;
         Requests.Add(productId);
         Debug.Log("Store: " + productId + (paid ? " paid" : " unpaid"));
-        SdkLater.Run(() => onResult(productId, paid));
+        Host.Later(() => onResult(productId, paid));
     }
 }

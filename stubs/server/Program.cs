@@ -10,6 +10,7 @@ using System.Net;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.FileProviders;
 
 var builder = WebApplication.CreateBuilder(args);
 if (string.IsNullOrEmpty(builder.Configuration["urls"])) builder.WebHost.UseUrls("http://127.0.0.1:5055");
@@ -25,16 +26,9 @@ app.MapGet("/ip", (HttpContext c) => (c.Connection.RemoteIpAddress?.MapToIPv4().
 app.MapGet("/country", (string ip) =>
 {
     long n = Num(ip ?? "");
-    return (ranges.FirstOrDefault(r => n >= 0 && r.lo <= n && n <= r.hi).cc ?? "ZZ") + "\n";
+    return (ranges.FirstOrDefault(r => r.lo <= n && n <= r.hi).cc ?? "ZZ") + "\n";
 });
-app.MapFallback("{**path}", async c =>
-{
-    string path = Path.GetFullPath(Path.Combine(www, Uri.UnescapeDataString(c.Request.Path.Value ?? "").TrimStart('/')));
-    if (!path.StartsWith(www) || !File.Exists(path)) { c.Response.StatusCode = 404; return; }
-    c.Response.ContentType = path.EndsWith(".txt") ? "text/plain; charset=utf-8"
-        : path.EndsWith(".png", StringComparison.OrdinalIgnoreCase) ? "image/png" : "application/octet-stream";
-    await c.Response.SendFileAsync(path);
-});
+app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(www) });
 app.Run();
 
 // IPv4 dotted address as a number, -1 when not one.
