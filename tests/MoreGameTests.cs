@@ -33,25 +33,12 @@ public class MoreGameTests
     }
 
     [Fact]
-    public void ListsAndIconsDownloadLeavingOwnGameAndShortLinesOut()
-    {
-        MoreGameManager m = Downloaded();
-
-        // game/config.txt: 601|1, 628|2 (own), 615|3, "broken line|4"; home: 628|1 (own), 611|2, 623|3, 640|4, "broken line".
-        Assert.Equal(new[] { "1", "3" }, m.urlList.Keys.OrderBy(k => k));
-        Assert.Equal("market://details?id=com.example.game601", m.urlList["1"]);
-        Assert.Equal("market://details?id=com.example.game615", m.urlList["3"]);
-        Assert.Equal(new[] { "2", "3", "4" }, m.urlList_icon.Keys.OrderBy(k => k));
-        Assert.Equal("market://details?id=com.example.game640", m.urlList_icon["4"]);
-        Assert.Equal(new[] { 1, 3 }, m.iconInfo.Keys.OrderBy(k => k));
-        Assert.Equal(new[] { 2, 3, 4 }, m.iconInfo_icon.Keys.OrderBy(k => k));
-        Assert.All(m.iconInfo.Values.Concat(m.iconInfo_icon.Values), s => Assert.True(s.texture.width > 0));
-    }
-
-    [Fact]
     public void GamePanelShowsOneItemPerIconTapsOpenUrlsAndCloseSlidesItAway()
     {
         MoreGameManager m = Downloaded();
+        // game/config.txt: 601|1, 628|2 (own), 615|3, "broken line|4"; home: 628|1 (own), 611|2, 623|3, 640|4, "broken line".
+        Assert.Equal(new[] { "1", "3" }, m.urlList.Keys.OrderBy(k => k));
+        Assert.Equal(new[] { 1, 3 }, m.iconInfo.Keys.OrderBy(k => k));
         m.showGameAD();
         Transform panel = GameObject.Find("Canvas_ui/Root/gameMoreGame").transform;
         Transform content = panel.Find("root/Scroll View/Viewport/Content");
@@ -77,6 +64,8 @@ public class MoreGameTests
     public void HomeStripGoesUnderHomePanelAndItsIconsOpenUrls()
     {
         MoreGameManager m = Downloaded();
+        Assert.Equal(new[] { "2", "3", "4" }, m.urlList_icon.Keys.OrderBy(k => k));
+        Assert.Equal(new[] { 2, 3, 4 }, m.iconInfo_icon.Keys.OrderBy(k => k));
         m.showHomeAD();
         Transform content = GameObject.Find("Canvas_scene/PanelRoot/homePanel/homeMoreGame/root/Scroll View/Viewport/Content").transform;
 

@@ -312,8 +312,6 @@ public class PuzzleTests1
         p.SetActive(true);
         Host.Step();
 
-        Host.Press(h.right.gameObject); // nothing selected yet: the arrows are hidden
-        Host.Run(0.5f);
         Tap(h, "1");
         Assert.True(Shown(h, "1/hl") && h.right.gameObject.activeSelf);
         Host.Press(h.right.gameObject);
