@@ -123,6 +123,7 @@ public class ADManager
                     await Task.Delay(500);
                 else break;
             }
+            if (UseUnityBanner) return;//等待中谷歌读取出错，出错事件已改用unity广告
             // The loop leaves i at 10 only when all ten 500 ms waits passed without the banner
             // loading, so about five seconds. After that the Unity banner is used for this and
             // every later banner request.
@@ -249,6 +250,7 @@ public class ADManager
                 }
                 else break;
             }
+            if (UseUnityInterstitial) return;//等待中谷歌读取出错，出错事件已改用unity广告
             //5秒没有就使用unityAD
             if (i >= 10)
             {
@@ -257,7 +259,6 @@ public class ADManager
                 return;
             }
             GgAdsMgr.ShowInterstitial();
-            TTAdsMgr.OnInterestitialClose = TTInterstitialClose;//监听插屏关闭
             InterstitialShowing = true;
             InterstitialLoading = false;
         }
@@ -284,8 +285,9 @@ public class ADManager
                 return;
             }
             TTAdsMgr.ShowIntertertalAd2();
+            TTAdsMgr.OnInterestitialClose = TTInterstitialClose;//监听插屏关闭
             MonoBehaviour.print("头条广告成功");
-            InterstitialShowing = false;
+            InterstitialShowing = true;
             InterstitialLoading = false;
         }
     }
@@ -355,6 +357,7 @@ public class ADManager
                 }
                 else break;
             }
+            if (UseUnityRewardVideo) return;//等待中谷歌读取出错，出错事件已改用unity广告
             //5秒没有就使用unityAD
             if (i >= 10)
             {
@@ -477,14 +480,15 @@ public class ADManager
         if (GameManager.GetInstance().LocationCode != "CN" && GameManager.GetInstance().LocationCode != string.Empty)
         {
             MonoBehaviour.print("谷歌读取banner出错，使用unity");
+            bool waiting = BannerLoading && UseUnityBanner == false;//ShowBanner正在等谷歌广告
             UseUnityBanner = true;
-            await UseUnityBannerAsync();
+            if (waiting) await UseUnityBannerAsync();
         }
     }
 
     /// <summary>
-    /// Like the banner error handler, this shows a Unity interstitial right away and makes Unity
-    /// the interstitial network from then on.
+    /// Like the banner error handler, this makes Unity the interstitial network from then on, and
+    /// shows a Unity interstitial right away only for a request that is waiting on Google.
     /// </summary>
     private async void GoogleInterstitialError(object sender, AdFailedToLoadEventArgs args)
     {
@@ -492,14 +496,15 @@ public class ADManager
         if (GameManager.GetInstance().LocationCode != "CN" && GameManager.GetInstance().LocationCode != string.Empty)
         {
             MonoBehaviour.print("谷歌读取插页出错，使用unity");
+            bool waiting = InterstitialLoading && UseUnityInterstitial == false;//有请求正在等谷歌广告
             UseUnityInterstitial = true;
-            await UseUnityIntersectAsync();
+            if (waiting) await UseUnityIntersectAsync();
         }
     }
 
     /// <summary>
-    /// Like the banner error handler, this starts a Unity rewarded video right away. Any reward
-    /// goes to the callback still stored in onReward, if there is one.
+    /// Like the banner error handler, this starts a Unity rewarded video right away only for a
+    /// request that is waiting on Google; its reward goes to the callback stored in onReward.
     /// </summary>
     private async void GoogleRewardVideoError(object sender, AdFailedToLoadEventArgs args)
     {
@@ -507,8 +512,9 @@ public class ADManager
         if (GameManager.GetInstance().LocationCode != "CN" && GameManager.GetInstance().LocationCode != string.Empty)
         {
             MonoBehaviour.print("谷歌读取激励视频出错，使用unity");
+            bool waiting = RewardVideoLoading && UseUnityRewardVideo == false;//有请求正在等谷歌广告
             UseUnityRewardVideo = true;
-            await UseUnityRewardVideoAsync();
+            if (waiting) await UseUnityRewardVideoAsync();
         }
     }
 
@@ -517,7 +523,7 @@ public class ADManager
     {
         MonoBehaviour.print("头条激励视频完成");
         RewardVideoShowing = false;
-        onReward?.Invoke();
+        if (rewarded) onReward?.Invoke();
         onReward = null;
     }
 

@@ -484,6 +484,7 @@ public class TopOnAdController
         // Removes the view saved by the last ShowNativeSize. After that, the banner that was
         // hidden when the native ad appeared is shown again.
         ATNativeAd.Instance.cleanAdView(nativeID, nativeAdView);
+        GameAdStatsManager.isShowNative = false;
         ShowBanner();
     }
 

@@ -15,7 +15,7 @@ using Sent = (string Name, System.Collections.Generic.Dictionary<string, string>
 public class AdsTests : IDisposable
 {
     const string Inter = "GoogleMobileAds: interstitial shown", GoogleRV = "GoogleMobileAds: rewarded video shown",
-        UnityRV = "UnityAds: show rewardedVideo", UnityRVClosed = "unity激励视频关闭";
+        UnityRV = "UnityAds: show rewardedVideo", UnityInter = "UnityAds: show interstitial";
     readonly TextWriter was = Console.Out;
     readonly StringWriter log = new StringWriter();
 
@@ -71,13 +71,11 @@ public class AdsTests : IDisposable
         Scene.New();
         GameManager gm = Located();
         gm.LocationCode = "CN";
-        int closed = 0;
-        GameObject.Find("TTAdsMgr").GetComponent<TTAdsMgr>().OnInterestitialClose = () => closed++;
         PlayerPrefs.SetInt("TipsCount", 3);
         GameManager.cur_level = 7;
         gm.loadOver();
         gm.showSDPanel();
-        Assert.True(Host.RunUntil(() => closed == 1 && GameManager.messageShowObj != null, 2));
+        Assert.True(Host.RunUntil(() => Count("头条插页关闭") == 1 && GameManager.messageShowObj != null, 2));
         Assert.True(TTAD.bannerShowing);
         RewardMessageShown(gm);
         gm.goHome();
@@ -102,26 +100,29 @@ public class AdsTests : IDisposable
         Assert.Equal(0, Count("GoogleMobileAds:"));
     }
 
-    [Fact] // Rules: a failed Google load switches to Unity at once and for good; a pending reward is paid once.
+    [Fact] // Rules: a failed Google load switches to Unity for good; only a waiting request gets a Unity ad at once, and just one.
     public void GoogleLoadFailureSwitchesToUnityForGoodAndPaysOnce()
     {
         Scene.New();
         GameManager gm = Located();
         int first = 0, second = 0, third = 0;
         gm.adm.ShowRewardVideo(() => first++);
+        gm.adm.ShowIntersect();
         Assert.True(Host.RunUntil(() => first == 1, 2));
-        AdRequest.FailLoads = true; // the reload after the reward fails
+        AdRequest.FailLoads = true; // the reloads after the reward and the interstitial's close fail
         gm.adm.ShowRewardVideo(() => second++); // waiting for Google when it fails
         Assert.True(Host.RunUntil(() => second == 1, 2));
         Assert.Equal(1, Count(UnityRV)); // started by the failure, 5 s early
-        Assert.True(Host.RunUntil(() => Count(UnityRVClosed) == 2, 7)); // the 5 s wait ends in a second video
-        Assert.Equal(2, Count(UnityRV));
+        Assert.False(Host.RunUntil(() => Count(UnityRV) == 2, 6)); // the 5 s wait ends in no second video
         Assert.Equal((1, 1), (first, second));
+        Assert.Equal(0, Count(UnityInter)); // none unasked
+        gm.adm.ShowIntersect();
+        Assert.True(Host.RunUntil(() => Count(UnityInter) == 1, 1));
 
         AdRequest.FailLoads = false;
         gm.adm.ShowRewardVideo(() => third++);
         Assert.True(Host.RunUntil(() => third == 1, 1));
-        Assert.Equal((3, 1), (Count(UnityRV), Count(GoogleRV)));
+        Assert.Equal((2, 1), (Count(UnityRV), Count(GoogleRV)));
     }
 
     [Fact] // Rule: one flow of a kind at a time; a call made meanwhile is dropped with its callback.
@@ -203,6 +204,10 @@ public class AdsTests : IDisposable
         Assert.True(ATNativeAd.Instance.shown.Contains(native) && GameAdStatsManager.isShowNative);
         AdvertismentManager.ShowBanner();
         Assert.False(bannerUp()); // held back under the native ad
+        TopOnAdController.CleanView(); // the hide method
+        AdvertismentManager.HideBanner();
+        AdvertismentManager.ShowBanner();
+        Assert.True(bannerUp()); // no longer held back
 
         GameObject view = new GameObject("nativeView");
         view.AddComponent<ShowNativeController>(); // enabled: shows the native ad again
