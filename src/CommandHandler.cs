@@ -102,7 +102,7 @@ public class CommandHandler
 
 	public void ExecuteCommandInFreeQueue(IObservable<Unit> observable, ExecuteType executeType, string CommandTitle)
 	{
-		int Key = ActionQueueDic.Any(n => n.Value.ActionQueue.Count == 0 && !n.Value.Suspend.Value) ? ActionQueueDic.First(n => n.Value.ActionQueue.Count == 0 && !n.Value.Suspend.Value).Key : ActionQueueDic.Keys.Max() + 1;
+		int Key = ActionQueueDic.Any(n => n.Value.ActionQueue.Count == 0 && !n.Value.Suspend.Value) ? ActionQueueDic.First(n => n.Value.ActionQueue.Count == 0 && !n.Value.Suspend.Value).Key : ActionQueueDic.Keys.DefaultIfEmpty(-1).Max() + 1;
 		ExecuteCommand(observable, executeType, CommandTitle, Key);
 	}
 

@@ -312,7 +312,7 @@ public class GameManager : MonoBehaviour
 
         // The timestamp only makes each request URL distinct so a cached copy of the file is not
         // returned.
-        string random = DateTime.Now.ToString("yyyymmddhhmmss");
+        string random = DateTime.Now.ToString("yyyyMMddHHmmss");
         WWW www = new WWW(updataURL + "/" + GameID + ".txt?v=" + random); yield return www;
         if (!string.IsNullOrEmpty(www.error))
         {
@@ -1146,8 +1146,9 @@ public class GameManager : MonoBehaviour
     }
     IEnumerator closeCoro(int second)
     {
+        GameObject panel = waitingPanel;//只关闭本次显示的等待界面
         yield return new WaitForSeconds(second);
-        closeWaiting_();
+        if (waitingPanel == panel) closeWaiting_();
     }
 
     public  void goToWB()
@@ -1242,9 +1243,8 @@ public class GameManager : MonoBehaviour
     {
 
         string allClips = PlayerPrefs.GetString("allclpItems", string.Empty);
-        // Matching uses a substring test, so an id contained in an earlier id, e.g. "a1" after
-        // "a12", is treated as already registered.
-        if (allClips.Contains(id_string))
+        // Matching is by whole id in the comma list.
+        if (Array.IndexOf(allClips.Split(','), id_string) >= 0)
         {
             return false;
         }
@@ -1263,7 +1263,7 @@ public class GameManager : MonoBehaviour
     public void regestEndEventKey(string id_string)
     {
         string oldText = PlayerPrefs.GetString("EndEventKey", string.Empty);
-        if (oldText.Contains(id_string))
+        if (Array.IndexOf(oldText.Split(','), id_string) >= 0)
         {
             return;
         }
@@ -1283,8 +1283,8 @@ public class GameManager : MonoBehaviour
 	{
 		
 		string oldText = PlayerPrefs.GetString("CJManagerText",string.Empty);
-		// Same substring rule as regestCLPKey: an id found inside any stored text is skipped.
-		if (oldText.Contains(id_string))
+		// Same rule as regestCLPKey: an id already in the comma list is skipped.
+		if (Array.IndexOf(oldText.Split(','), id_string) >= 0)
 		{
 			return false;
 		}

@@ -89,7 +89,7 @@ public class MoreGameManager : MonoBehaviour
     IEnumerator UploadConfig()
     {
         print(1111);
-        string random = System.DateTime.Now.ToString("yyyymmddhhmmss");//经测试，Version.text后面的回传参数值会被CDN缓存，第一次为1，当把它改为2时，拿到的文件还是第一次的，为了避免此情况，须每次都随机取值
+        string random = System.DateTime.Now.ToString("yyyyMMddHHmmss");//经测试，Version.text后面的回传参数值会被CDN缓存，第一次为1，当把它改为2时，拿到的文件还是第一次的，为了避免此情况，须每次都随机取值
         WWW www = new WWW(MoreGameURL + "game/config.txt?v=" + random);
         yield return www;
         print(www.text);
@@ -121,7 +121,7 @@ public class MoreGameManager : MonoBehaviour
 
     IEnumerator UploadConfig1()
     {
-        string random = System.DateTime.Now.ToString("yyyymmddhhmmss");//经测试，Version.text后面的回传参数值会被CDN缓存，第一次为1，当把它改为2时，拿到的文件还是第一次的，为了避免此情况，须每次都随机取值
+        string random = System.DateTime.Now.ToString("yyyyMMddHHmmss");//经测试，Version.text后面的回传参数值会被CDN缓存，第一次为1，当把它改为2时，拿到的文件还是第一次的，为了避免此情况，须每次都随机取值
         WWW www = new WWW(MoreGameURL + "home/config.txt?v=" + random);
         yield return www;
 
@@ -172,7 +172,7 @@ public class MoreGameManager : MonoBehaviour
     //9)	下载更多游戏资源服务器的图片
     IEnumerator downLoadImage(string index)
     {
-        string random = System.DateTime.Now.ToString("yyyymmddhhmmss");
+        string random = System.DateTime.Now.ToString("yyyyMMddHHmmss");
         string listUrl = MoreGameURL + "game/" + index + ".PNG?v=" + random;
 
         WWW www = new WWW(listUrl);
@@ -194,7 +194,7 @@ public class MoreGameManager : MonoBehaviour
 
     IEnumerator downLoadImage1(string index)
     {
-        string random = System.DateTime.Now.ToString("yyyymmddhhmmss");
+        string random = System.DateTime.Now.ToString("yyyyMMddHHmmss");
         string listUrl = MoreGameURL + "home/" + index + ".PNG?v=" + random;
 
         WWW www = new WWW(listUrl);
