@@ -201,11 +201,11 @@ public class g14_moveCube : baseGuizi
     {
         for (int i = 0; i < 4; i++)
         {
-            // Only the first four slots are scored, with one shows entry each. The z angle is cast
-            // to int, so small float error near 0 still counts.
+            // Only the first four slots are scored, with one shows entry each. The z angle is
+            // rounded, so small float error on either side of 0 (or 360) still counts.
             if (btns.GetChild(i).childCount != 0 && 
                 btns.GetChild(i).GetChild(0).name.Equals(btns.GetChild(i).name) &&
-                (int)btns.GetChild(i).GetChild(0).localEulerAngles.z == 0)
+                Mathf.RoundToInt(btns.GetChild(i).GetChild(0).localEulerAngles.z) % 360 == 0)
             {
                 shows[i].Find("green").gameObject.SetActive(true);
                 shows[i].Find("red").gameObject.SetActive(false);
@@ -223,7 +223,7 @@ public class g14_moveCube : baseGuizi
                 return;
             if(!btns.GetChild(i).GetChild(0).name.Equals(btns.GetChild(i).name))
                 return;
-            if ((int)btns.GetChild(i).GetChild(0).localEulerAngles.z != 0)
+            if (Mathf.RoundToInt(btns.GetChild(i).GetChild(0).localEulerAngles.z) % 360 != 0)
                 return;
         }
         OtherCheck();

@@ -6,6 +6,7 @@ public class g6_wearCloth : baseGuizi
 {
     public string[] itemsList;
     ArrayList items = new ArrayList();
+    int timerID;
 
     private void Start()
     {
@@ -14,14 +15,16 @@ public class g6_wearCloth : baseGuizi
 
     private void OnEnable()
     {
-        // Runs each time the object is enabled, plus once from Start, with a 1.8 second delay.
-        timerManager.GetInstance().addTimer(1.8f,check);
+        // Runs 1.8 seconds after the object is enabled; the call from Start or a new enable replaces
+        // a check still waiting, so one check runs.
+        timerManager.GetInstance().cancelTimer(timerID);
+        timerID = timerManager.GetInstance().addTimer(1.8f,check);
     }
 
     void check(int id1,object obj1)
     {
-        // items is never cleared, so each later check adds itemsList to it again and entries
-        // repeat.
+        // items is filled again from itemsList on each check.
+        items.Clear();
         for(int i=0;i<itemsList.Length;i++)
         {
             items.Add(itemsList[i]);
@@ -51,7 +54,7 @@ public class g6_wearCloth : baseGuizi
             ItemClone.DOMove(transform.position, 0.5f);
             timerManager.GetInstance().addTimer(0.5f, (int id, object obj) =>
             {
-                ItemClone.GetComponent<Image>().DOFade(0, 1);
+                ItemClone.GetComponent<Image>().DOFade(0, 1).OnKill(() => DestroyObject(ItemClone.gameObject));
             });
         }
         for (int i = 0; i < items.Count; i++)

@@ -74,7 +74,7 @@ public class g7_wawaji : baseGuizi
             gan1.localPosition += new Vector3(-1, 0) * Time.deltaTime * 100;
             gan2.localPosition += new Vector3(-1, 0) * Time.deltaTime * 100;
         }
-        else
+        else if (go != left)
         {
             if (gan1.localPosition.x <= 183)
             {

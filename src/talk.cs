@@ -120,7 +120,7 @@ public class talk : baseGuizi {
 				});
 			} else {
 				for (int i = 0; i < transform.childCount; i++) {
-					if (transform.GetChild (i).gameObject.activeSelf && transform.GetChild (i).name.Contains ("other")) {
+					if (transform.GetChild (i).gameObject.activeSelf && transform.GetChild (i).name.Contains ("other") && transform.GetChild (i).name != "other" + sss [0]) {
 						seq.Append (transform.GetChild (i).DOScale (new Vector3 (0, 0, 0), 0.2f).SetEase (Ease.InBack));
 
 						int index = i;
@@ -143,8 +143,9 @@ public class talk : baseGuizi {
 
 				bool  update = false;
 
-				// Shrinks from size 26 until all text is visible, then 2 points more as a margin.
-				while (isFull (otherText, sss [1])) {
+				// Shrinks from size 26 until all text is visible (to size 3 at the least), then 2 points
+				// more as a margin.
+				while (otherText.fontSize > 3 && isFull (otherText, sss [1])) {
 					otherText.fontSize--;
 					update = true;
 				}

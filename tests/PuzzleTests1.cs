@@ -231,7 +231,9 @@ public class PuzzleTests1
         g6_wearCloth w = Wear(root, "cloth4");
         Host.Run(1.5f);
         Assert.Equal(3, Inventory().Length);
-        Host.Run(2);
+        Host.Run(0.5f);
+        Assert.True(w.gameObject.activeSelf); // one check: the items fly in before it closes
+        Host.Run(1.5f);
         Assert.Equal(new[] { "g6_key" }, Inventory());
         Assert.Equal(new[] { "g6_key" }, Names(Bar));
         Assert.False(w.GetCanOp());
@@ -250,6 +252,15 @@ public class PuzzleTests1
         Assert.Equal(0, CanOpen("5"));
         Assert.True(w.GetCanOp());
         Assert.Equal(new[] { "g6_hat" }, Inventory());
+
+        Give("g6_coat"); // enabled again with every item
+        w.gameObject.SetActive(true);
+        Host.Run(2);
+        Transform ui = uiManager.instance.transform;
+        Assert.Equal(2, Enumerable.Range(0, ui.childCount).Count(i => ui.GetChild(i).name == "daoju")); // one copy an item
+        Host.Run(1.5f);
+        Assert.False(w.GetCanOp());
+        Assert.Empty(Inventory());
     }
 
     // The game scene left and entered again on the same save.

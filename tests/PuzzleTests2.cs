@@ -239,6 +239,21 @@ public class PuzzleTests2
         Assert.False(t.GetCanOp());
         p.SetActive(false);
         Assert.Equal("PanelRoot", p.transform.parent.name);
+
+        // Dialogue 2: the same speaker twice running, in a bubble too small for any font size.
+        GameObject q = Scene.Panel(GameObject.Find("Canvas_scene/PanelRoot").transform, "talk2", "me/Text", "other2/Text");
+        Go(q.transform, "me/Text").AddComponent<Text>();
+        Text said = Go(q.transform, "other2/Text").AddComponent<Text>();
+        ((RectTransform)said.transform).sizeDelta = new Vector2(0, 0);
+        q.AddComponent<talk>().talkID = 2;
+        q.SetActive(true);
+        Host.Run(1);
+        Host.Click(q);
+        Host.Run(1);
+        Assert.Equal("It is somewhere in this room.", said.text);
+        Assert.True(said.transform.parent.gameObject.activeSelf);
+        Assert.Equal(Vector3.one, said.transform.parent.localScale);
+        Assert.Equal(1, said.fontSize); // stops shrinking at 3, less the margin
     }
 
     [Fact]

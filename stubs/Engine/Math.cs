@@ -61,5 +61,6 @@ namespace UnityEngine
         // An angle in [0, 360), as Unity reports euler angles.
         internal static float Angle(float a) { a %= 360; if (a < 0) a += 360; return a >= 360 ? 0 : a + 0f; }
         internal static Vector3 Angles(Vector3 v) => new Vector3(Angle(v.x), Angle(v.y), Angle(v.z));
+        public static int RoundToInt(float f) => (int)Math.Round(f);
     }
 }
