@@ -95,7 +95,7 @@ public class AdsTests : IDisposable
         gm.showSDPanel();
         Assert.True(Host.RunUntil(() => Advertisement.Banner.isShowing, 3));
         Assert.Equal(0, Count("UnityAds: show"));
-        Assert.True(Host.RunUntil(() => GameManager.messageShowObj != null && Count("UnityAds: show interstitial") == 1, 8));
+        Assert.True(Host.RunUntil(() => GameManager.messageShowObj != null && Count(UnityInter) == 1, 8));
         RewardMessageShown(gm);
         Assert.Equal(0, Count("GoogleMobileAds:"));
     }
