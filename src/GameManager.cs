@@ -285,24 +285,24 @@ public class GameManager : MonoBehaviour
         }
         // The null check keeps repeated timer ticks from stacking several no-network panels.
         if (!IsConentNet()&&NoNetPanelOBJ==null) {
-            NoNetPanelOBJ = PanelManager.GetInstance().LoadOther("Prefabs/public/NoNetPanel", GameObject.Find("Canvas_ui/Root").transform) as GameObject;
+            NoNetPanelOBJ = PanelManager.GetInstance().LoadOther("Prefabs/public/NoNetPanel", GameObject.Find("Canvas_ui/Root").transform);
         }
     }
-    public void showMessage(string tatil, string message,System.Action cb=null)
+    public void showMessage(string title, string message,System.Action cb=null)
     {
         // Only one message box exists at a time; while one is open, further calls are dropped,
         // including their callback.
         if (messageShowObj == null)
         {
-            messageShowObj = PanelManager.GetInstance().LoadOther("Prefabs/public/messageBox", GameObject.Find("Canvas_ui/Root").transform) as GameObject;
-            messageShowObj.GetComponent<messageShow>().showMessage( tatil,  message,  cb);
+            messageShowObj = PanelManager.GetInstance().LoadOther("Prefabs/public/messageBox", GameObject.Find("Canvas_ui/Root").transform);
+            messageShowObj.GetComponent<messageShow>().showMessage( title,  message,  cb);
         }
     }
     public void showUnLockBox(int level)
     {
         if (messageShowObj == null)
         {
-            messageShowObj = PanelManager.GetInstance().LoadOther("Prefabs/public/messageBoxPanel", GameObject.Find("Canvas_ui/Root").transform) as GameObject;
+            messageShowObj = PanelManager.GetInstance().LoadOther("Prefabs/public/messageBoxPanel", GameObject.Find("Canvas_ui/Root").transform);
             messageShowObj.GetComponent<messageBox>().showBox(level);
         }
     }
@@ -347,7 +347,7 @@ public class GameManager : MonoBehaviour
     }
     private void showInChina()
     {
-        GameObject obj = PanelManager.GetInstance().LoadOther("Prefabs/public/gotoChina", GameObject.Find("Canvas_ui/Root").transform) as GameObject;
+        PanelManager.GetInstance().LoadOther("Prefabs/public/gotoChina", GameObject.Find("Canvas_ui/Root").transform);
     }
     /// <summary>
     /// 检查语言环境是否为中国
@@ -441,8 +441,7 @@ public class GameManager : MonoBehaviour
     /// <returns></returns>
     public int GetCurScene()
     {
-        int defaultNuu = 1;
-        return PlayerPrefs.GetInt("curScene_" + GetCurLevel(), defaultNuu);
+        return PlayerPrefs.GetInt("curScene_" + GetCurLevel(), 1);
     }
     public void SetCurScene(int numb)
     {
@@ -604,11 +603,11 @@ public class GameManager : MonoBehaviour
     
     public Sprite loadUISprite(string path)
     {
-        return Resources.Load<Sprite>(path) as Sprite;
+        return Resources.Load<Sprite>(path);
     }
     public Sprite loadUISpriteByCruLevel( string name)
     {
-        return Resources.Load<Sprite>(cur_level + "/" + name) as Sprite;
+        return Resources.Load<Sprite>(cur_level + "/" + name);
     }
     #endregion
 
@@ -797,7 +796,7 @@ public class GameManager : MonoBehaviour
 
 	public void showStore()
 	{
-		GameObject obj = PanelManager.GetInstance().LoadOther("Prefabs/public/storePanel", GameObject.Find("Canvas_ui/Root").transform) as GameObject;
+		PanelManager.GetInstance().LoadOther("Prefabs/public/storePanel", GameObject.Find("Canvas_ui/Root").transform);
 	}
     /// <summary>
     /// 付费入口
@@ -978,20 +977,20 @@ public class GameManager : MonoBehaviour
 		// Destroys any waiting screen already shown so only one exists.
 		closeWaiting_();
             
-		GameObject obj_0 = Resources.Load("Prefabs/public/waiting") as GameObject;
-		obj_0 = GameObject.Instantiate(obj_0) as GameObject;
+		GameObject waiting = Resources.Load("Prefabs/public/waiting") as GameObject;
+		waiting = GameObject.Instantiate(waiting);
 		// Outside the game scene and level selection the screen goes under Canvas_scene, otherwise
 		// under Canvas_ui/Root.
 		if (gameSceneManager.instance == null && seleLevelPanel.instance == null)
 		{
-			obj_0.transform.SetParent(GameObject.Find("Canvas_scene").transform, false);
+			waiting.transform.SetParent(GameObject.Find("Canvas_scene").transform, false);
 		}
 		else
 		{
-			obj_0.transform.SetParent(GameObject.Find("Canvas_ui/Root").transform, false);
+			waiting.transform.SetParent(GameObject.Find("Canvas_ui/Root").transform, false);
 		}
-		obj_0.gameObject.SetActive(true);
-		waitingPanel = obj_0;
+		waiting.gameObject.SetActive(true);
+		waitingPanel = waiting;
 		// Zero means no timeout; the screen stays until closed explicitly.
 		if (second != 0)
 		{
@@ -1047,7 +1046,7 @@ public class GameManager : MonoBehaviour
     {
         if (tipPanelOBJ == null)
         {
-            tipPanelOBJ = PanelManager.GetInstance().LoadOther("Prefabs/public/tipPanel", GameObject.Find("Canvas_ui/Root").transform) as GameObject;
+            tipPanelOBJ = PanelManager.GetInstance().LoadOther("Prefabs/public/tipPanel", GameObject.Find("Canvas_ui/Root").transform);
         }
         tipPanelOBJ.GetComponent<showTipPanel>().showTalk(id);
     }
@@ -1060,7 +1059,7 @@ public class GameManager : MonoBehaviour
     {
         if (tipPanelOBJ == null)
         {
-            tipPanelOBJ = PanelManager.GetInstance().LoadOther("Prefabs/public/tipPanel_new", GameObject.Find("Canvas_ui/Root").transform) as GameObject;
+            tipPanelOBJ = PanelManager.GetInstance().LoadOther("Prefabs/public/tipPanel_new", GameObject.Find("Canvas_ui/Root").transform);
         }
         tipPanelOBJ.GetComponent<showTipPanel_new>().showTalk(id,showTime,cb);
     }
@@ -1105,7 +1104,7 @@ public class GameManager : MonoBehaviour
         timerManager.GetInstance().addTimer(0.1f, (int timerID, object userData) =>
         {
             print(33);
-            talkPanelOBJ = PanelManager.GetInstance().LoadOther("Prefabs/public/talkPanel", GameObject.Find(root).transform) as GameObject;
+            talkPanelOBJ = PanelManager.GetInstance().LoadOther("Prefabs/public/talkPanel", GameObject.Find(root).transform);
             talkPanelOBJ.GetComponent<readMessagePanel>().showTalk(id, CB);
         });
     }
@@ -1116,7 +1115,7 @@ public class GameManager : MonoBehaviour
     public void showSele(int id, readSeleInfoPanel.seleOverCallback CB = null,int seleNumb=4)
     {
         // Each call creates a new selection panel; an earlier one is not closed.
-        SelePanelOBJ = PanelManager.GetInstance().LoadOther("Prefabs/public/selePanel", GameObject.Find("Canvas_talk/Root").transform) as GameObject;
+        SelePanelOBJ = PanelManager.GetInstance().LoadOther("Prefabs/public/selePanel", GameObject.Find("Canvas_talk/Root").transform);
             SelePanelOBJ.GetComponent<readSeleInfoPanel>().showTalk(id,CB, seleNumb);
     }
 
@@ -1129,13 +1128,13 @@ public class GameManager : MonoBehaviour
         {
             return;
         }
-        UpdataSJ = PanelManager.GetInstance().LoadOther("Prefabs/public/UpdataSJ", GameObject.Find("Canvas_ui/Root").transform) as GameObject;
+        UpdataSJ = PanelManager.GetInstance().LoadOther("Prefabs/public/UpdataSJ", GameObject.Find("Canvas_ui/Root").transform);
 
     }
 
     public void showSelep(int id,float time)
     {
-        GameObject DontTouching = PanelManager.GetInstance().LoadOther("Prefabs/public/sleepPanel", GameObject.Find("Canvas_ui/Root").transform) as GameObject;
+        PanelManager.GetInstance().LoadOther("Prefabs/public/sleepPanel", GameObject.Find("Canvas_ui/Root").transform);
         // The tip id rides on the timer's user data and is unboxed in showTipOBJ.
         timerManager.GetInstance().addTimer(time, showTipOBJ, id);
     }
@@ -1222,10 +1221,10 @@ public class GameManager : MonoBehaviour
         PlayerPrefs.DeleteKey("allEvent");
     }
     //toscreen，显示那个场景上；talkId需淡入的字符串，st1，淡入后出现的字符串；
-    public void showDead(int toscreen, int talkId,string st1,float flo)
+    public void showDead(int toscreen, int talkId,string st1,float time)
     {
-        GameObject blackScreen = PanelManager.GetInstance().LoadOther("Prefabs/public/BlackScreen", GameObject.Find("Canvas_scene/PanelRoot").transform) as GameObject;
-        blackScreen.GetComponent<BlackScreen>().show(toscreen, talkId, st1,flo);
+        GameObject blackScreen = PanelManager.GetInstance().LoadOther("Prefabs/public/BlackScreen", GameObject.Find("Canvas_scene/PanelRoot").transform);
+        blackScreen.GetComponent<BlackScreen>().show(toscreen, talkId, st1,time);
     }
     public void showCJ(string cjName)
     {
@@ -1235,8 +1234,8 @@ public class GameManager : MonoBehaviour
     {
         if (regestCLPKey(cjName))
         {
-            GameObject blackScreen = PanelManager.GetInstance().LoadOther("Prefabs/public/CLPPanel", GameObject.Find("Canvas_talk/Root").transform) as GameObject;
-            blackScreen.GetComponent<getCLPPanel>().show(cjName);
+            GameObject clpPanel = PanelManager.GetInstance().LoadOther("Prefabs/public/CLPPanel", GameObject.Find("Canvas_talk/Root").transform);
+            clpPanel.GetComponent<getCLPPanel>().show(cjName);
         }
     }
     private bool regestCLPKey(string id_string)
