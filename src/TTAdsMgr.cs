@@ -12,11 +12,11 @@ public class TTAdsMgr : UnityEngine.MonoBehaviour
 	public static TTAdsMgr Create()
 	{
 		UnityEngine.GameObject objOwner = new UnityEngine.GameObject("TTAdsMgr");
-		TTAdsMgr pTools = objOwner.AddComponent<TTAdsMgr>();
+		TTAdsMgr mgr = objOwner.AddComponent<TTAdsMgr>();
 		// Keeps this object and its event handlers alive across scene loads.
 		DontDestroyOnLoad(objOwner);
-		pTools.Init();
-		return pTools;
+		mgr.Init();
+		return mgr;
 	}
 	
 	public void Init()
@@ -24,15 +24,8 @@ public class TTAdsMgr : UnityEngine.MonoBehaviour
 		// Any call made before InitCallBack has run still reaches TTAD.init.
 		if (IsInitOk == false)
 		{
-			string AdId = ADInfo.Instance.TT_AdId;
-			string BannerCodeID = ADInfo.Instance.TT_BannerCodeID;
-			string CubeCodeID = ADInfo.Instance.TT_CubeCodeID;
-			string InterteristalCodeID = ADInfo.Instance.TT_InterteristalCodeID;
-			string FullScreenVideoCodeID = ADInfo.Instance.TT_FullScreenVideoCodeID;
-			string RewardVideoCodeID = ADInfo.Instance.TT_RewardVideoCodeID;
-			string AppName = ADInfo.Instance.TT_AppName;
-
-			TTAD.init(AdId, BannerCodeID, CubeCodeID, InterteristalCodeID, FullScreenVideoCodeID, RewardVideoCodeID, AppName);
+			TTAD.init(ADInfo.Instance.TT_AdId, ADInfo.Instance.TT_BannerCodeID, ADInfo.Instance.TT_CubeCodeID, ADInfo.Instance.TT_InterteristalCodeID,
+				ADInfo.Instance.TT_FullScreenVideoCodeID, ADInfo.Instance.TT_RewardVideoCodeID, ADInfo.Instance.TT_AppName);
 		}
 	}
 

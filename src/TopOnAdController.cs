@@ -22,7 +22,7 @@ public class TopOnAdController
     private static RewardVideoListener rewardVideoListener;
     private static System.Action onRewardAction;
     private static BannerCallback bannerCallback;
-    private static InterstialCallback callback;
+    private static InterstialCallback interstitialCallback;
 
     //方便切换测试和正式ID
     public static void Test()
@@ -89,7 +89,6 @@ public class TopOnAdController
     [AdPropertyAttribute(AdPropertyAttribute.MethodType.RewardVideoReady, "TopOn")]
     public static bool IsRVReady
     {
-        private set { }
         get
         {
             return ATRewardedVideo.Instance.hasAdReady(rewardVideoId);
@@ -238,10 +237,10 @@ public class TopOnAdController
     public static void LoadInterstitialAd()
     {
         // The interstitial listener is set only on the first load.
-        if (callback == null)
+        if (interstitialCallback == null)
         {
-            callback = new InterstialCallback();
-            ATInterstitialAd.Instance.setListener(callback);
+            interstitialCallback = new InterstialCallback();
+            ATInterstitialAd.Instance.setListener(interstitialCallback);
         }
         Dictionary<string, string> serverInfo = new Dictionary<string, string>();
         // Passes the string "0" for this extra, rather than a bool.
@@ -323,15 +322,15 @@ public class TopOnAdController
 
     #region Native
 
-    private static NativeAdCallback callbackListener;
+    private static NativeAdCallback nativeAdCallback;
 
     [AdMethodAttribute(AdMethodAttribute.MethodType.NativeInit, "TopOn")]
     public static void LoadNative()
     {
-        if (callbackListener == null)
+        if (nativeAdCallback == null)
         {
-            callbackListener = new NativeAdCallback();
-            ATNativeAd.Instance.setListener(callbackListener);
+            nativeAdCallback = new NativeAdCallback();
+            ATNativeAd.Instance.setListener(nativeAdCallback);
         }
 
        
@@ -456,10 +455,9 @@ public class TopOnAdController
 
 
         Debug.Log(string.Format(logFormat, "showNativeAD"));
-        ATNativeAdView adView = new ATNativeAdView(nativeConfig);
         // The view is kept so that CleanView can remove this same view later.
-        nativeAdView = adView;
-        ATNativeAd.Instance.renderAdToScene(nativeID, adView);
+        nativeAdView = new ATNativeAdView(nativeConfig);
+        ATNativeAd.Instance.renderAdToScene(nativeID, nativeAdView);
 
     }
 

@@ -7,24 +7,24 @@ public class UmengAnalytics : MonoBehaviour
     {
         Umeng.Analytics.StartWithAppKeyAndChannelId("YOUR_UMENG_APP_KEY", "Umeng");
 
-        GameAnalysisManager.OnEventSend += (id, str, dic) =>
+        GameAnalysisManager.OnEventSend += (type, eventName, param) =>
         {
             // Only type 0 is forwarded to Umeng; other type values are ignored here.
-            if (id != 0) return;
-            if (dic != null)
+            if (type != 0) return;
+            if (param != null)
             {
                 Dictionary<string, string> temp = new Dictionary<string, string>();
-                foreach(var element in dic)
+                foreach(var element in param)
                 {
                     // Umeng takes string values only, so each value is stringified; a null value
                     // throws, and that is caught by SendEvent.
                     temp.Add(element.Key, element.Value.ToString());
                 }
-                Umeng.Analytics.Event(str, temp);
+                Umeng.Analytics.Event(eventName, temp);
             }
             else
             {
-                Umeng.Analytics.Event(str);
+                Umeng.Analytics.Event(eventName);
             }
         };
     }
