@@ -78,7 +78,7 @@ public class MoreGameManager : MonoBehaviour
         }
         else
         {
-            StartCoroutine(UploadConfig1());
+            StartCoroutine(UploadConfig_home());
         }
     }
     public void deleCall(EventHandler callbc)
@@ -119,7 +119,7 @@ public class MoreGameManager : MonoBehaviour
         }
     }
 
-    IEnumerator UploadConfig1()
+    IEnumerator UploadConfig_home()
     {
         string random = System.DateTime.Now.ToString("yyyyMMddHHmmss");//经测试，Version.text后面的回传参数值会被CDN缓存，第一次为1，当把它改为2时，拿到的文件还是第一次的，为了避免此情况，须每次都随机取值
         WWW www = new WWW(MoreGameURL + "home/config.txt?v=" + random);
@@ -146,7 +146,7 @@ public class MoreGameManager : MonoBehaviour
                     urlList_icon.Add(tmp[1], tmp[0]);
                 }
             }
-            configDownLoadOver1();
+            configDownLoadOver_home();
         }
     }
 
@@ -161,11 +161,11 @@ public class MoreGameManager : MonoBehaviour
         }
     }
 
-    void configDownLoadOver1()
+    void configDownLoadOver_home()
     {
         foreach (var i in urlList_icon.Keys)
         {
-            StartCoroutine(downLoadImage1(i));
+            StartCoroutine(downLoadImage_home(i));
         }
     }
 
@@ -177,9 +177,9 @@ public class MoreGameManager : MonoBehaviour
 
         WWW www = new WWW(listUrl);
         yield return www;
-        Texture2D SpriteNetW = www.texture;
+        Texture2D texture = www.texture;
 
-        Sprite sp = Sprite.Create(SpriteNetW, new Rect(0, 0, SpriteNetW.width, SpriteNetW.height), new Vector2(0.5f, 0.5f));
+        Sprite sp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         iconInfo.Add(int.Parse(index), sp);
 
         if (iconInfo.Count == urlList.Count)
@@ -192,15 +192,15 @@ public class MoreGameManager : MonoBehaviour
         }
     }
 
-    IEnumerator downLoadImage1(string index)
+    IEnumerator downLoadImage_home(string index)
     {
         string random = System.DateTime.Now.ToString("yyyyMMddHHmmss");
         string listUrl = MoreGameURL + "home/" + index + ".PNG?v=" + random;
 
         WWW www = new WWW(listUrl);
         yield return www;
-        Texture2D SpriteNetW = www.texture;
-        Sprite sp = Sprite.Create(SpriteNetW, new Rect(0, 0, SpriteNetW.width, SpriteNetW.height), new Vector2(0.5f, 0.5f));
+        Texture2D texture = www.texture;
+        Sprite sp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         iconInfo_icon.Add(int.Parse(index), sp);
 
         if (iconInfo_icon.Count == urlList_icon.Count)
@@ -222,12 +222,12 @@ public class MoreGameManager : MonoBehaviour
         }
 
 
-        GameObject go1 = Resources.Load(ResourcePath) as GameObject;//游戏界面里面的更多游戏图标
-        go1 = Instantiate(go1);
+        GameObject go = Resources.Load(ResourcePath) as GameObject;//游戏界面里面的更多游戏图标
+        go = Instantiate(go);
         GameObject ui_root = GameObject.Find(uiRootPath);
 
-        go1.transform.SetParent(ui_root.transform, false);
-        go1.gameObject.SetActive(true);
+        go.transform.SetParent(ui_root.transform, false);
+        go.gameObject.SetActive(true);
     }
 
     public void showHomeAD(string ResourcePath = "Prefabs/public/homeMoreGame", string uiRootPath = "Canvas_scene/PanelRoot/homePanel")

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class gameMoreGame : MonoBehaviour
 {
 
-    private Transform close_btn1;
+    private Transform close_btn;
     private Transform root;
     private Transform itemClone;
     private Transform Content;
@@ -22,11 +22,11 @@ public class gameMoreGame : MonoBehaviour
         root.DOLocalMoveY(0, 0.2f);
         Content = root.Find("Scroll View/Viewport/Content");
         root.DOScale(new Vector3(1, 1, 1), 0.4f).SetEase(Ease.OutBack);
-        close_btn1 = transform.Find("root/close");
+        close_btn = transform.Find("root/close");
 
         TitleText = transform.Find("root/biaoti").GetComponent<Text>();
 
-        NewEventInterface.AddOnEvent(close_btn1, onClick);
+        NewEventInterface.AddOnEvent(close_btn, onClick);
 
         TitleText.text = otherInfo.getInfo(12);
 
@@ -36,24 +36,24 @@ public class gameMoreGame : MonoBehaviour
     //初始化更多游戏中data数据
     private void initGameList()
     {
-        int[] lenth = new int[MoreGameManager.GetInstance().iconInfo.Count + 2];
+        int[] ids = new int[MoreGameManager.GetInstance().iconInfo.Count + 2];
         foreach (var j in MoreGameManager.GetInstance().iconInfo.Keys)
         {
-            lenth[j] = j;
+            ids[j] = j;
         }
 
-        for (int k = 0; k < lenth.Length; k++)
+        for (int k = 0; k < ids.Length; k++)
         {
-            if (lenth[k] == 0) continue;
-            Transform ga = Instantiate(itemClone);
-            ga.Find("Image/goto/Text").GetComponent<Text>().text = otherInfo.getInfo(13);
-            ga.Find("Image").GetComponent<Image>().sprite = MoreGameManager.GetInstance().iconInfo[k];
-            NewEventInterface.AddOnEvent(ga.Find("Image"), Click, "ButtononClick");
-            NewEventInterface.AddOnEvent(ga.Find("Image/goto"), Click1, "ButtononClick");
-            ga.Find("Image").name = k + string.Empty; // 给单机事件添加的链接
-            ga.gameObject.SetActive(true);
+            if (ids[k] == 0) continue;
+            Transform item = Instantiate(itemClone);
+            item.Find("Image/goto/Text").GetComponent<Text>().text = otherInfo.getInfo(13);
+            item.Find("Image").GetComponent<Image>().sprite = MoreGameManager.GetInstance().iconInfo[k];
+            NewEventInterface.AddOnEvent(item.Find("Image"), Click, "ButtononClick");
+            NewEventInterface.AddOnEvent(item.Find("Image/goto"), ClickGoto, "ButtononClick");
+            item.Find("Image").name = k + string.Empty; // 给单机事件添加的链接
+            item.gameObject.SetActive(true);
 
-            ga.SetParent(Content, false);
+            item.SetParent(Content, false);
         }
 
         Content.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(620 * MoreGameManager.GetInstance().urlList.Count, Content.gameObject.GetComponent<RectTransform>().sizeDelta.y);
@@ -62,7 +62,7 @@ public class gameMoreGame : MonoBehaviour
     public void onClick(Transform tr)
     {
         audioManager.GetInstance().PlaySoundEffect("music/btnCommon");
-        if (tr == close_btn1)
+        if (tr == close_btn)
         {
             root.DOLocalMoveY(-640f, 0.2f).OnKill(() => Destroy(gameObject));
         }
@@ -74,7 +74,7 @@ public class gameMoreGame : MonoBehaviour
         string value = MoreGameManager.GetInstance().urlList[tr.name];
         Application.OpenURL(value.Trim());
     }
-    private void Click1(Transform tr)
+    private void ClickGoto(Transform tr)
     {
 
         string value = MoreGameManager.GetInstance().urlList[tr.parent.name];

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public class homeMoreGame : MonoBehaviour {
 
-    private Transform close_btn1;
+    private Transform close_btn;
     private Transform root;
     private Transform itemClone;
     private Transform Content;
@@ -23,22 +23,22 @@ public class homeMoreGame : MonoBehaviour {
     //初始化更多游戏中data数据
     private void initGameList()
     {
-        int[] lenth = new int[MoreGameManager.GetInstance().iconInfo_icon.Count + 2];
+        int[] ids = new int[MoreGameManager.GetInstance().iconInfo_icon.Count + 2];
         foreach (var j in MoreGameManager.GetInstance().iconInfo_icon.Keys)
         {
-            lenth[j] = j;
+            ids[j] = j;
         }
 
-        for (int k = 0; k < lenth.Length; k++)
+        for (int k = 0; k < ids.Length; k++)
         {
-            if (lenth[k] == 0) continue;
-            Transform ga = Instantiate(itemClone);
-            ga.Find("Image").GetComponent<Image>().sprite = MoreGameManager.GetInstance().iconInfo_icon[k];
-            NewEventInterface.AddOnEvent(ga.Find("Image"), Click, "ButtononClick");
-            ga.Find("Image").name = k + string.Empty; // 给单机事件添加的链接
-            ga.gameObject.SetActive(true);
+            if (ids[k] == 0) continue;
+            Transform item = Instantiate(itemClone);
+            item.Find("Image").GetComponent<Image>().sprite = MoreGameManager.GetInstance().iconInfo_icon[k];
+            NewEventInterface.AddOnEvent(item.Find("Image"), Click, "ButtononClick");
+            item.Find("Image").name = k + string.Empty; // 给单机事件添加的链接
+            item.gameObject.SetActive(true);
 
-            ga.SetParent(Content, false);
+            item.SetParent(Content, false);
         }
 
         Content.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(138 * MoreGameManager.GetInstance().urlList_icon.Count, Content.gameObject.GetComponent<RectTransform>().sizeDelta.y);
@@ -47,7 +47,7 @@ public class homeMoreGame : MonoBehaviour {
     public void onClick(Transform tr)
     {
         audioManager.GetInstance().PlaySoundEffect("music/btnCommon");
-        if (tr == close_btn1)
+        if (tr == close_btn)
         {
             root.DOScale(new Vector3(0, 0, 0), 0.4f).SetEase(Ease.InBack).OnKill(() => Destroy(gameObject));
 
@@ -60,7 +60,7 @@ public class homeMoreGame : MonoBehaviour {
         string value = MoreGameManager.GetInstance().urlList_icon[tr.name];
         Application.OpenURL(value.Trim());
     }
-    private void Click1(Transform tr)
+    private void ClickGoto(Transform tr)
     {
 
         string value = MoreGameManager.GetInstance().urlList_icon[tr.parent.name];
