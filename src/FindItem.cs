@@ -258,13 +258,13 @@ public class FindItem : baseGuizi {
 			if (itemName.Equals (openOtherOpItem [i]) && !otherOpControl [i]) {
 				GameObject open = openOtherOp [i];
 				if (open != null) {
-					string tempInfo = string.Empty;
-					baseGuizi tempLocal = open.GetComponent<baseGuizi> ();
-					if (tempLocal != null) {
-						if (tempLocal.isCanClose || tempLocal.closeBtnClose) {
-							if (tempLocal.closeBtnClose) {
-								Debug.Log (tempLocal.name);
-								tempLocal.transform.Find ("return").gameObject.SetActive (false);
+					string openInfoKey = string.Empty;
+					baseGuizi panel = open.GetComponent<baseGuizi> ();
+					if (panel != null) {
+						if (panel.isCanClose || panel.closeBtnClose) {
+							if (panel.closeBtnClose) {
+								Debug.Log (panel.name);
+								panel.transform.Find ("return").gameObject.SetActive (false);
 							}
 							// The popup starts at zero scale and alpha, then scales in; its image
 							// fades to 0.6 only when the scale tween is killed.
@@ -274,25 +274,25 @@ public class FindItem : baseGuizi {
 								open.GetComponent<Image> ().DOFade (0.6f, 0.2f);
 							});
 						}
-						tempInfo = tempLocal.saveOpenInfoKey;
+						openInfoKey = panel.saveOpenInfoKey;
 
-						if (tempLocal.playAudio) {
-							if (tempLocal.openVoice == string.Empty) {
+						if (panel.playAudio) {
+							if (panel.openVoice == string.Empty) {
 								audioManager.GetInstance ().PlaySoundEffect ("music/guizi");
 							} else {
-								audioManager.GetInstance ().PlaySoundEffect ("music/" + tempLocal.openVoice);
+								audioManager.GetInstance ().PlaySoundEffect ("music/" + panel.openVoice);
 							}
 						}
 					}
 
-					if (tempInfo != string.Empty) {
-						int sceneTemp = sceneInGame;
+					if (openInfoKey != string.Empty) {
+						int scene = sceneInGame;
 						// Panels shown from the item panel record their state under scene 0
 						// instead of the current scene.
-						if (tempLocal.isItemPanelShow)
-							sceneTemp = 0;
+						if (panel.isItemPanelShow)
+							scene = 0;
 
-						SQLManager.GetInstance ().ChangeOPState (tempInfo, LevelInGame, sceneTemp, true);
+						SQLManager.GetInstance ().ChangeOPState (openInfoKey, LevelInGame, scene, true);
 					}
 
 
@@ -465,14 +465,14 @@ public class FindItem : baseGuizi {
 	}
 
 	void toItem (string itemName) {
-		Transform tempLocal = itemRoot.Find (itemName);
-        gameSceneManager.instance.getItem(tempLocal, itemName, 1);
+		Transform slot = itemRoot.Find (itemName);
+        gameSceneManager.instance.getItem(slot, itemName, 1);
 
 		// Clears the slot and resets its name to "Image" so it no longer matches the finished
 		// item.
-		tempLocal.GetComponent<Image> ().sprite = null;
-		tempLocal.GetComponent<Image> ().DOFade (0, 0.01f);
-		tempLocal.name = "Image";
+		slot.GetComponent<Image> ().sprite = null;
+		slot.GetComponent<Image> ().DOFade (0, 0.01f);
+		slot.name = "Image";
 		SQLManager.GetInstance ().ChangeGetItemState (itemName, LevelInGame, true);
 	}
 }

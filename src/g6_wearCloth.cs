@@ -30,12 +30,12 @@ public class g6_wearCloth : baseGuizi
             items.Add(itemsList[i]);
         }
 
-        ArrayList dontCanOpen = SQLManager.GetInstance().GetInventory();
+        ArrayList inventory = SQLManager.GetInstance().GetInventory();
         for (int i = 0; i < items.Count; i++)
         {
             // If any required item is not in the inventory, the stage records its last name
             // character as not openable and hides itself.
-            if (!dontCanOpen.Contains(items[i]))
+            if (!inventory.Contains(items[i]))
             {
                 SQLManager.GetInstance().addDontCanOpenName(transform.name[transform.name.Length - 1].ToString(), sceneInGame, LevelInGame);
                 gameObject.SetActive(false);

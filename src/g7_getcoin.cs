@@ -20,8 +20,8 @@ public class g7_getcoin : baseGuizi
     {
         // The coin is only granted while it is absent from the inventory, so repeated taps never
         // give a second one.
-        ArrayList aa = SQLManager.GetInstance().GetInventory();
-        if (!aa.Contains("g7_coin"))
+        ArrayList inventory = SQLManager.GetInstance().GetInventory();
+        if (!inventory.Contains("g7_coin"))
         {
             gameSceneManager.instance.getItem(coin, "g7_coin", 1);
             SQLManager.GetInstance().ChangeGetItemState("g7_coin", LevelInGame, true);

@@ -70,8 +70,7 @@ public class g7_huakuai : baseGuizi
     void move(Vector3 dire)
     {
         // Speed is 100 local units per second while held, e.g. about 1.7 units in a 60 fps frame.
-        Vector3 temPos = dire * Time.deltaTime * 100;
-        nowSele.localPosition += temPos;
+        nowSele.localPosition += dire * Time.deltaTime * 100;
     }
 
     /// <summary>

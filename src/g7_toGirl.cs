@@ -14,13 +14,13 @@ public class g7_toGirl : baseGuizi
         NewEventInterface.AddOnEvent(btn, click);
         // Saved state is a comma-separated list of item names already given, each ending in a
         // comma; empty entries are skipped.
-        string otherInfo = GetOtherInfo("g7_toGirl", string.Empty, -1, -1);
-        if (!otherInfo.Equals(string.Empty))
+        string saved = GetOtherInfo("g7_toGirl", string.Empty, -1, -1);
+        if (!saved.Equals(string.Empty))
         {
-            string[] temStr = otherInfo.Split(',');
-            for (int i = 0; i < temStr.Length; i++)
-                if (!temStr[i].Equals(string.Empty))
-                    itemRoot.Find(temStr[i]).gameObject.SetActive(true);
+            string[] names = saved.Split(',');
+            for (int i = 0; i < names.Length; i++)
+                if (!names[i].Equals(string.Empty))
+                    itemRoot.Find(names[i]).gameObject.SetActive(true);
         }
     }
 
@@ -61,7 +61,7 @@ public class g7_toGirl : baseGuizi
         ItemClone.SetParent(uiManager.instance.transform, true);
         // The matching item under itemRoot appears after 0.5 s, as the flying copy reaches the
         // button.
-        timerManager.GetInstance().addTimer(0.5f, op11, itemRoot.Find(seleOBJ.name));
+        timerManager.GetInstance().addTimer(0.5f, showItem, itemRoot.Find(seleOBJ.name));
         // Saving runs on kill, after the item has been shown, so the saved list includes it.
         ItemClone.DOMove(btn.position, 0.5f).OnKill(() =>
         {
@@ -71,9 +71,9 @@ public class g7_toGirl : baseGuizi
         gameSceneManager.instance.useItem(seleOBJ.name, true);
     }
 
-    void op11(int id, object tr1)
+    void showItem(int id, object userData)
     {
-        Transform tr = (Transform)tr1;
+        Transform tr = (Transform)userData;
         tr.gameObject.SetActive(true);
         // Starts invisible and at zero scale so it pops in over 0.3 s.
         tr.GetComponent<Image>().DOFade(0, 0);
@@ -85,12 +85,12 @@ public class g7_toGirl : baseGuizi
 
     void saveValue()
     {
-        string temStr = string.Empty;
+        string names = string.Empty;
         for (int i = 0; i < itemRoot.childCount; i++)
         {
             if (itemRoot.GetChild(i).gameObject.activeSelf)
-                temStr = temStr + itemRoot.GetChild(i).name + ",";
+                names = names + itemRoot.GetChild(i).name + ",";
         }
-        SetOtherInfo("g7_toGirl", temStr, -1, -1);
+        SetOtherInfo("g7_toGirl", names, -1, -1);
     }
 }

@@ -27,13 +27,13 @@ public class g7_wawaji : baseGuizi
 
     void OnEnable()
     {
-        string otherInfo = GetOtherInfo("g7_wawaji", string.Empty, -1, -1);
-        if (!otherInfo.Equals(string.Empty))
+        string saved = GetOtherInfo("g7_wawaji", string.Empty, -1, -1);
+        if (!saved.Equals(string.Empty))
         {
-            string[] temStr = otherInfo.Split(',');
-            for (int i = 0; i < temStr.Length; i++)
-                if (!temStr[i].Equals(string.Empty))
-                    items.Find(temStr[i]).gameObject.SetActive(false);
+            string[] names = saved.Split(',');
+            for (int i = 0; i < names.Length; i++)
+                if (!names[i].Equals(string.Empty))
+                    items.Find(names[i]).gameObject.SetActive(false);
         }
     }
 
@@ -117,26 +117,26 @@ public class g7_wawaji : baseGuizi
         se.AppendInterval(1);
         se.AppendCallback(() =>
         {
-            float tt = gan1.localPosition.x;
+            float clawX = gan1.localPosition.x;
             // Claw x at the bottom picks the prize: sun -39..0, car 46..75, monster 51..86 only
             // once the car is gone, rainbow 123..165.
-            if (tt >= -39 && tt <= 0 && items.Find("sun").gameObject.activeSelf)
+            if (clawX >= -39 && clawX <= 0 && items.Find("sun").gameObject.activeSelf)
             {
                 items.Find("sun").SetParent(gan1);
                 openGetItemBtn("3");
             }
-            else if (tt >= 46 && tt <= 75 && items.Find("car").gameObject.activeSelf)
+            else if (clawX >= 46 && clawX <= 75 && items.Find("car").gameObject.activeSelf)
             {
                 GameManager.GetInstance().changeCurPage(7);
                 items.Find("car").SetParent(gan1);
                 openGetItemBtn("5");
             }
-            else if (tt >= 51 && tt <= 86 && !items.Find("car").gameObject.activeSelf && items.Find("monster").gameObject.activeSelf)
+            else if (clawX >= 51 && clawX <= 86 && !items.Find("car").gameObject.activeSelf && items.Find("monster").gameObject.activeSelf)
             {
                 items.Find("monster").SetParent(gan1);
                 openGetItemBtn("4");
             }
-            else if (tt >= 123 && tt <= 165 && items.Find("rainbow").gameObject.activeSelf)
+            else if (clawX >= 123 && clawX <= 165 && items.Find("rainbow").gameObject.activeSelf)
             {
                 items.Find("rainbow").SetParent(gan1);
                 openGetItemBtn("6");
@@ -191,12 +191,12 @@ public class g7_wawaji : baseGuizi
     {
         // Saved state lists hidden prizes, each name followed by a comma, which OnEnable hides
         // again.
-        string temStr = string.Empty;
+        string names = string.Empty;
         for (int i = 0; i < items.childCount; i++)
         {
             if (!items.GetChild(i).gameObject.activeSelf)
-                temStr = temStr + items.GetChild(i).name + ",";
+                names = names + items.GetChild(i).name + ",";
         }
-        SetOtherInfo("g7_wawaji", temStr, -1, -1);
+        SetOtherInfo("g7_wawaji", names, -1, -1);
     }
 }

@@ -78,15 +78,15 @@ public class talk : baseGuizi {
 		if (count < talkList.Count) {
 			showControl = true;
 
-			string finds = (string)talkList [count];
+			string entry = (string)talkList [count];
 
 			count++;
 
-			string[] sss = finds.Split (new char[] { '|' });
+			string[] parts = entry.Split (new char[] { '|' });
 
 			Sequence seq = DOTween.Sequence ();
 
-			if (sss [0].Equals ("1")) {
+			if (parts [0].Equals ("1")) {
 
 				for (int i = 0; i < transform.childCount; i++) {
 					if (transform.GetChild (i).gameObject.activeSelf && transform.GetChild (i).name.Contains ("other")) {
@@ -102,16 +102,16 @@ public class talk : baseGuizi {
 				seq.AppendCallback (() => {
 					transform.Find ("me").gameObject.SetActive (true);
 
-					Text time = transform.Find ("me").Find ("Text").GetComponent<Text> ();
-					time.text = string.Empty;
+					Text meText = transform.Find ("me").Find ("Text").GetComponent<Text> ();
+					meText.text = string.Empty;
 				});
 
-				if (sss [1].Contains ("</color>")) {
+				if (parts [1].Contains ("</color>")) {
 					// Coloured lines subtract 23 characters from the timing, so rich-text tags do
 					// not lengthen the typing.
-					seq.Append (transform.Find ("me").Find ("Text").GetComponent<Text> ().DOText (sss [1], (sss [1].Length - 23) * showSpeed, true).SetEase (Ease.Linear));
+					seq.Append (transform.Find ("me").Find ("Text").GetComponent<Text> ().DOText (parts [1], (parts [1].Length - 23) * showSpeed, true).SetEase (Ease.Linear));
 				} else {
-					seq.Append (transform.Find ("me").Find ("Text").GetComponent<Text> ().DOText (sss [1], sss [1].Length * showSpeed, true).SetEase (Ease.Linear));
+					seq.Append (transform.Find ("me").Find ("Text").GetComponent<Text> ().DOText (parts [1], parts [1].Length * showSpeed, true).SetEase (Ease.Linear));
 				}
 
 				seq.AppendCallback (() => {
@@ -120,7 +120,7 @@ public class talk : baseGuizi {
 				});
 			} else {
 				for (int i = 0; i < transform.childCount; i++) {
-					if (transform.GetChild (i).gameObject.activeSelf && transform.GetChild (i).name.Contains ("other") && transform.GetChild (i).name != "other" + sss [0]) {
+					if (transform.GetChild (i).gameObject.activeSelf && transform.GetChild (i).name.Contains ("other") && transform.GetChild (i).name != "other" + parts [0]) {
 						seq.Append (transform.GetChild (i).DOScale (new Vector3 (0, 0, 0), 0.2f).SetEase (Ease.InBack));
 
 						int index = i;
@@ -133,19 +133,19 @@ public class talk : baseGuizi {
 					}
 				}
 
-				Transform other = transform.Find ("other" + sss [0]);
+				Transform other = transform.Find ("other" + parts [0]);
 				other.gameObject.SetActive (true);
 
 				Text otherText = other.Find ("Text").GetComponent<Text> ();
 
-				otherText.text = sss [1];
+				otherText.text = parts [1];
 				otherText.fontSize = 26;
 
 				bool  update = false;
 
 				// Shrinks from size 26 until all text is visible (to size 3 at the least), then 2 points
 				// more as a margin.
-				while (otherText.fontSize > 3 && isFull (otherText, sss [1])) {
+				while (otherText.fontSize > 3 && isFull (otherText, parts [1])) {
 					otherText.fontSize--;
 					update = true;
 				}
@@ -187,10 +187,10 @@ public class talk : baseGuizi {
 	}
 
 
-	bool isFull (Text tr, string value) {
+	bool isFull (Text text, string value) {
 		TextGenerator generator = new TextGenerator ();
-		RectTransform rectTransform = tr.GetComponent<RectTransform> ();
-		TextGenerationSettings settings = tr.GetGenerationSettings (rectTransform.rect.size);
+		RectTransform rectTransform = text.GetComponent<RectTransform> ();
+		TextGenerationSettings settings = text.GetGenerationSettings (rectTransform.rect.size);
 		generator.Populate (value, settings);
 		int counts = generator.characterCountVisible;
 		// Counts as full when the generator shows fewer characters than the string holds.
