@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 using Sent = (string Name, System.Collections.Generic.Dictionary<string, string> Attributes);
 
-// Jobs 9, 10, 11, 13: ads through ADManager and AdvertismentManager, analytics, the ads-removed condition.
+// Ads through ADManager and AdvertismentManager, analytics, the ads-removed condition.
 // What the SDK stand-ins print is kept to count the ads shown.
 public class AdsTests : IDisposable
 {
@@ -44,7 +44,7 @@ public class AdsTests : IDisposable
         Assert.Equal("You got 1 hint.", GameManager.messageShowObj.transform.Find("text").GetComponent<Text>().text);
     }
 
-    [Fact] // Job 9, Google: the game scene's loadOver, the repeating interstitial timer, showSDPanel, goHome.
+    [Fact] // Google: the game scene's loadOver, the repeating interstitial timer, showSDPanel, goHome.
     public void GoogleAdsFromTheGameScene()
     {
         Scene.Game(5);
@@ -65,7 +65,7 @@ public class AdsTests : IDisposable
         Assert.False(gm.adm.GgAdsMgr.bannerView.showing);
     }
 
-    [Fact] // Job 9, Toutiao: the plug-in answers by SendMessage to TTAdsMgr.
+    [Fact] // Toutiao: the plug-in answers by SendMessage to TTAdsMgr.
     public void ToutiaoAdsInChina()
     {
         Scene.New();
@@ -83,7 +83,7 @@ public class AdsTests : IDisposable
         Assert.Equal(0, Count("GoogleMobileAds:") + Count("UnityAds:"));
     }
 
-    [Fact] // Job 9, Unity Ads: Google's banner load fails; no interstitial or video is ready in 5 s.
+    [Fact] // Unity Ads: Google's banner load fails; no interstitial or video is ready in 5 s.
     public void UnityAdsWhenGoogleFails()
     {
         Scene.New();
@@ -161,7 +161,7 @@ public class AdsTests : IDisposable
         Assert.Equal(new[] { 5 }, shown);
     }
 
-    [Fact] // Job 10: TopOn through the ADTest screen, the banner, ShowNativeController.
+    [Fact] // TopOn through the ADTest screen, the banner, ShowNativeController.
     public void TopOnFromTheAdTestScreen()
     {
         Transform ui = Scene.New();
@@ -216,7 +216,7 @@ public class AdsTests : IDisposable
         Assert.True(bannerUp());
     }
 
-    [Fact] // Job 11: both SendEvent overloads reach Umeng, values as strings; level events too.
+    [Fact] // Both SendEvent overloads reach Umeng, values as strings; level events too.
     public void AnalyticsReachUmeng()
     {
         Scene.New();
@@ -247,7 +247,7 @@ public class AdsTests : IDisposable
         Assert.Contains(Umeng(), e => e.Name == "Zero");
     }
 
-    [Fact] // Job 13
+    [Fact]
     public void ConditionCompleteOnceAdsRemoved()
     {
         Scene.New();

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 2-8: GameManager's public calls in the scene the game would hold, then the rules they rest on.
+// GameManager's public calls in the scene the game would hold, then the rules they rest on.
 public class GameManagerTests
 {
     static GameManager Start(int level = 0)
@@ -26,7 +26,6 @@ public class GameManagerTests
     static bool Sent(string name, string level) =>
         Umeng.Analytics.Sent.Any(e => e.Name == name && e.Attributes["Level"] == level);
 
-    // Job 2
     [Fact]
     public void LevelsSaveUnlockAskForScenesAndReachAnalytics()
     {
@@ -73,7 +72,6 @@ public class GameManagerTests
         Assert.Equal("loading", Application.loadedLevel);
     }
 
-    // Job 3
     [Fact]
     public void HelpPagesAreMarkedReadAndBoughtPagesListed()
     {
@@ -119,7 +117,6 @@ public class GameManagerTests
         Assert.True(gm.hasOverPage[19]);
     }
 
-    // Job 4
     [Fact]
     public void HintBuysFirstTipForFiveCoinsElseOpensStoreOrPurchase()
     {
@@ -166,7 +163,6 @@ public class GameManagerTests
         Assert.Empty(Store.Requests);
     }
 
-    // Job 5
     [Fact]
     public void CoinsAndTipCountsNotifyListenersAndLabel()
     {
@@ -201,7 +197,6 @@ public class GameManagerTests
         Assert.Equal(4, gm.getTipCount());
     }
 
-    // Job 6
     [Fact]
     public void PurchasesWaitThenDeliverWhenStorePays()
     {
@@ -248,7 +243,6 @@ public class GameManagerTests
         Assert.True(GameManager.helpPanelOBJ == null);
     }
 
-    // Job 7
     [Fact]
     public void RecordsEventsKeysStepsRatingAndAds()
     {
@@ -313,7 +307,6 @@ public class GameManagerTests
         Assert.Equal("clp1,clp2", PlayerPrefs.GetString("allclpItems"));
     }
 
-    // Job 8
     [Fact]
     public void MessageBoxRunsItsCallbackAndUnlockBoxCloses()
     {

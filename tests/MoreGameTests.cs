@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 12: more games, the lists and icons downloaded from the server stand-in, and their panels.
+// More games, the lists and icons downloaded from the server stand-in, and their panels.
 public class MoreGameTests
 {
     static readonly List<bool> raised = new List<bool>();

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 1: the game starts as the first scene joins it.
+// The game starts as the first scene joins it.
 public class StartTests
 {
     [Fact]

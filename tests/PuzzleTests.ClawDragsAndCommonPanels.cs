@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 22–28: the puzzle panels in a game scene built in code, driven by taps, presses, drags and contacts.
-public class PuzzleTests2
+// The claw machine, the drag blocks and the panels of no one level (press orders, dialogue, door, animator).
+public partial class PuzzleTests
 {
     static GameObject Go(Transform t, string path) => Scene.Child(t, path).gameObject;
 

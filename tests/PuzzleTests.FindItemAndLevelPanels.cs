@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 14–21: puzzle panels in the game scene, driven by taps, presses and contacts.
-public class PuzzleTests1
+// Puzzle panels in the game scene, driven by taps, presses and contacts: FindItem and the panels of levels 4 to 7 and 14.
+public partial class PuzzleTests
 {
     static Transform Bar => GameObject.Find("Canvas_ui/Root/uiPanel/itemRoot/root/Viewport/root").transform;
     static Transform FindBar => GameObject.Find("Canvas_ui/Root/uiPanel/FindRoot/root").transform;
